@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class TweenRotation : Tween {
+	
+	
+	protected override void UpdateMe(Vector3 v) {
+		rt.localRotation = Quaternion.Euler(v);
+	}
+	
+	protected override void Init(Vector3 v) {
+		rt.localRotation = Quaternion.Euler(v);
+	}
+	
+	protected override Vector3 Current() {
+		return rt.localRotation.eulerAngles;
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class TweenScale : Tween {
+	
+	
+	protected override void UpdateMe(Vector3 v) {
+		rt.localScale = v;
+	}
+	
+	protected override void Init(Vector3 v) {
+		rt.localScale = v;
+	}
+	
+	protected override Vector3 Current() {
+		return rt.localScale;
+	}
+}
