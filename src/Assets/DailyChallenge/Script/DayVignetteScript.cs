@@ -46,7 +46,7 @@ public class DayVignetteScript : MonoBehaviour {
 		rt = GetComponent<RectTransform>();
 	}
 
-	public void		SetDate(DateTime dt, bool inter)
+	public void		SetDate(DateTime dt, bool inter = false)
 	{
 		_btn.gameObject.SetActive (true);
 		txtDate.text = string.Format ("{0:m}", dt);

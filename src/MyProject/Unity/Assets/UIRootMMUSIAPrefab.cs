@@ -45,7 +45,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 		
-		MMUSIAMoreGamesBase mkip = (Instantiate(this.MMUSIAPromoDialog) as GameObject).GetComponent<MMUSIAMoreGamesBase>();
+		MMUSIAMoreGamesBase mkip = (Instantiate(this.MMUSIAMoreGames) as GameObject).GetComponent<MMUSIAMoreGamesBase>();
 		mkip.transform.SetParent(Panel);
 		mkip.name = "MMUSIAMoreGames";
 
@@ -78,7 +78,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 
-		MMUSIANewsBase mkip = (Instantiate(this.MMUSIAPromoDialog) as GameObject).GetComponent<MMUSIANewsBase>();
+		MMUSIANewsBase mkip = (Instantiate(this.MMUSIANews) as GameObject).GetComponent<MMUSIANewsBase>();
 		mkip.transform.SetParent(Panel);
 		mkip.name = "MMUSIANews";
 
