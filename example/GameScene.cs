@@ -20,6 +20,13 @@ public static partial class Scenes
         board.transform.localScale = new Vector3(BoardScale, BoardScale, 1);
         ms.rule = k;
         ms.HighlightPref = highlight;
+        ms.less100moves = "achievement_less_100_moves";
+        ms.less80moves = "achievement_less_80_moves";
+        ms.less3minutes = "achievement_less_3_minutes";
+        ms.less2minutes = "achievement_less_2_minutes";
+        ms.allAceUp = "achievement_all_aces_up";
+        ms.dayOfTheMonth = "achievement_day_of_the_month";
+        ms.properDay = "achievement_proper_day";
         k.layout = layout;
         k.gameBoard = board.transform;
         k.numberOfCards = 52;

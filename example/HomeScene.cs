@@ -35,7 +35,6 @@ public static partial class Scenes
         mmusia mm = Go("mmusia", null, false).AddComponent<mmusia>();
         mm.PackageName = "com.cardstudio.klondike";
         mm.uiRootPrefab = mmusiaRoot;
-        mmusia.apiUrl = apiUrl.Value;
 
         GameObject home = Go("HomeCanvas");
         MainHome mh = home.AddComponent<MainHome>();

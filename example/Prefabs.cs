@@ -61,7 +61,7 @@ public static partial class Scenes
         {
             g.AddComponent<RectTransform>();
             Ask4RateScript a = g.AddComponent<Ask4RateScript>();
-            a.AskText = Txt("AskText", g, "Do you like %1s? Please rate it!");
+            a.AskText = Txt("AskText", g, "Do you like %1S? Please rate it!");
             Btn("Yes", g, a, "YesClicked", "YES");
             Btn("No", g, a, "NoClicked", "NO");
             Btn("Close", g, a, "CloseCliked");

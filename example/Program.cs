@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Object = UnityEngine.Object;
 
-static class Program
+public static class Program
 {
     static void Main()
     {
@@ -32,7 +32,7 @@ static class Program
 
     static void Frame() { EngineHost.Step(1f / 60f); }
 
-    static void Do(string line)
+    public static void Do(string line)
     {
         int sp = line.IndexOf(' ');
         string cmd = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();

@@ -11,6 +11,7 @@ public static partial class Scenes
     public static void Register()
     {
         Prefabs();
+        mmusia.apiUrl = apiUrl.Value;
         EngineHost.RegisterScene("Home", Home);
         EngineHost.RegisterScene("Game", Game);
         EngineHost.RegisterScene("UIGame", UIGame);
@@ -18,15 +19,20 @@ public static partial class Scenes
         EngineHost.RegisterScene("Statistics", Statistics);
     }
 
-    // The promo server's stand-in: stubs/mmusia/api.json with {STUBS} made the stubs folder, written once beside the program.
+    // The promo server's stand-in: stubs/mmusia/api.json of the repository above the program (or the current folder),
+    // with {STUBS} made the stubs folder, written once beside the program.
     static readonly Lazy<string> apiUrl = new Lazy<string>(() =>
     {
-        DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(d.FullName, "stubs", "mmusia", "api.json"))) d = d.Parent;
-        string stubs = Path.Combine(d.FullName, "stubs");
-        string path = Path.Combine(AppContext.BaseDirectory, "mmusia_api.json");
-        File.WriteAllText(path, File.ReadAllText(Path.Combine(stubs, "mmusia", "api.json")).Replace("{STUBS}", stubs));
-        return "file://" + path;
+        foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+            {
+                string stubs = Path.Combine(d.FullName, "stubs"), json = Path.Combine(stubs, "mmusia", "api.json");
+                if (!File.Exists(json)) continue;
+                string path = Path.Combine(AppContext.BaseDirectory, "mmusia_api.json");
+                File.WriteAllText(path, File.ReadAllText(json).Replace("{STUBS}", stubs));
+                return "file://" + path;
+            }
+        return mmusia.apiUrl;
     });
 
     // An object under parent; a UI object (ui) has a RectTransform.

@@ -80,7 +80,7 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 r.frame = Time.frameCount;
-                if (y is CustomYieldInstruction c) { if (!c.keepWaiting) continue; r.wait = c; return; }
+                if (y is CustomYieldInstruction c) { r.wait = c; return; }   // a later frame at the earliest, as in Unity
                 if (y is IEnumerator sub) { r.stack.Push(sub); continue; }
                 if (y is Coroutine co) { if (co.routine.done) continue; r.wait = co; return; }
                 if (y is AsyncOperation op) { if (op.isDone) continue; r.wait = op; return; }
@@ -108,7 +108,7 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.frameCount > r.frame && Time.now >= r.until - 1e-6;
                 case Coroutine co: return co.routine.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction c: return !c.keepWaiting;
+                case CustomYieldInstruction c: return Time.frameCount > r.frame && !c.keepWaiting;
             }
             return true;
         }

@@ -502,6 +502,7 @@ public class MainScript : MonoBehaviour
             }
             if (_dragging && _deckDragged != null)
             {
+                _triedDrag = false;
                 ReleaseDraggingDeck();
                 return;
             }
