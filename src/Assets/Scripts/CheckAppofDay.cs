@@ -8,6 +8,7 @@ public class CheckAppofDay : MonoBehaviour
     void Start()
     {
         appTexture = transform.parent.FindChild("icn").GetComponent<RawImage>();
+        mmusia.Instance.addOnAppofDayLoaded(t => appTexture.texture = t);
     }
 
     void Update()
