@@ -49,7 +49,7 @@ public class DailyChallenge : DataBehaviour {
 		string s = string.Empty;
 		for (;size != 0;--size)
 			s += (char)data[start++];
-		List<string> finaldatas = new List<string>(s.Split(new char[]{','}));
+		List<string> finaldatas = new List<string>(s.Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries));
 		for (int i = 0 ; i < Globals.Instance.dailyWon.val ; i++)
 			if (!finaldatas.Contains(Globals.Instance.dailyKeys[i]))
 				finaldatas.Add (Globals.Instance.dailyKeys[i]);
