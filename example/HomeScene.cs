@@ -169,7 +169,7 @@ public static partial class Scenes
     static DayVignetteScript Vignette(string name, GameObject parent)
     {
         DayVignetteScript v = Go(name, parent).AddComponent<DayVignetteScript>();
-        v._btn = Btn("btn", v.gameObject, v, "Launch");
+        v._btn = Btn(name + "_btn", v.gameObject, v, "Launch");
         v.txtDate = Txt("txtDate", v.gameObject, "");
         v.done_ruban = Img("done_ruban", v.gameObject).gameObject;
         v.cadre = Img("cadre", v.gameObject);

@@ -1,5 +1,5 @@
 // Stand-in for the studio's Android plugin (namespace AndroidPlugin): the device, local notifications and
-// Google Play Games sign-in. This build is the Google Play one, not the Amazon one.
+// Google Play Games sign-in. This build is the Google Play one unless the host says Amazon.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +9,10 @@ namespace AndroidPlugin
 {
 	public static class Core
 	{
-		public static bool IsAmazon() { return false; }
+		// (host's) true to run as the Amazon build
+		public static bool amazon;
+
+		public static bool IsAmazon() { return amazon; }
 
 		// Made once and kept in a file of the app's persistent folder.
 		public static string deviceUniqueIdentifier

@@ -422,6 +422,7 @@ public class MainHome : MonoBehaviour {
 		} else {
 			SoundEventManager.I.Play(AudioCollection.I.sfx_menu_clic, () => {
 				GameServices.signOut();
+				UpdateGPGS();
 			}, 0);
 			PluginScript.Instance.track("Home/SignOutGPGS");
 		}
