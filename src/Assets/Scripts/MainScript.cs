@@ -284,8 +284,8 @@ public class MainScript : MonoBehaviour
             original = null;
         }
         InGameUIHandler.Instance.score = Globals.Instance.stateScore.val;
-        InGameUIHandler.Instance.UpdateMove(Globals.Instance.stateMoves.val);
-        InGameUIHandler.Instance.UpdateTimer(Globals.Instance.stateTime.val);
+        moves = Globals.Instance.stateMoves.val;
+        timer = Globals.Instance.stateTime.val;
 
         Globals.Instance.gameSaved.val = false;
     }
@@ -1036,7 +1036,7 @@ public class MainScript : MonoBehaviour
         else
         {
             InGameUIHandler.Instance.SwitchToInGame();
-            backward.RemoveAt(backward.Count - 1);
+            backward.RemoveRange(backward.Count - 2, 2);
         }
     }
 
