@@ -547,6 +547,7 @@ public class MainScript : MonoBehaviour
             _deckDragged.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
 
+        if (win) return;
         win = rule.CheckWinState();
         if (win)
         {
@@ -1057,6 +1058,7 @@ public class MainScript : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        if (win) return;
         backward.Add(new GameState(rule));
         backward[backward.Count - 1].Save();
     }
