@@ -390,7 +390,6 @@ public class MainScript : MonoBehaviour
         btn_next.interactable = forward.Count > 0;
         btn_previous.interactable = backward.Count > 0;
         timer += Time.deltaTime;
-        _idleTime += Time.deltaTime;
 		if(Globals.Instance.showTime.val){
             lastTick += Time.deltaTime;
 
