@@ -326,10 +326,15 @@ static class Play
 	// and continues it from home. decks: "deck index:codes", decks 0 stock, 1 waste, 2..5 foundations, 6..12 piles;
 	// "-" before a code for a face-down card; the cards not named go to the stock. The original deal: deal places 0..27
 	// make the piles of 1..7 and 28..51 the stock, card i in place i - 3 (no ace or two on top of a pile).
-	public static void Continue(params string[] decks)
+	public static void Continue(params string[] decks) { Continue(50, 60, decks); }
+
+	public static void Continue(int score, int time, params string[] decks)
 	{
 		if (Object.FindObjectOfType<MainScript>() != null)
-			Host.Do("click Pause", "wait 1", "click P_Home", "wait 3");
+		{
+			if (!InGameUIHandler.Instance.WinUI.activeSelf) Host.Do("click Pause", "wait 1");
+			Host.Do(InGameUIHandler.Instance.WinUI.activeSelf ? "click W_Home" : "click P_Home", "wait 3");
+		}
 		Globals g = Globals.Instance;
 		if (decks.Length > 0)
 		{
@@ -361,19 +366,19 @@ static class Play
 				g.cardInitialShowing[s] = k < 28 && q == p;
 				if (k < 28 && ++q > p) { p++; q = 0; }
 			}
-			g.stateScore.val = 50;
+			g.stateScore.val = score;
 			g.stateMoves.val = 10;
-			g.stateTime.val = 60;
+			g.stateTime.val = time;
 			g.gameSaved.val = true;
 		}
 		Host.Do("call MainHome.GoToModeUI", "wait 1", "call MainHome.LoadSavedGame", "wait 8");
 	}
 
 	// From home or a game: a board one tap from a win (the three-card rule keeps the King of Spades on the waste), then the tap.
-	public static void Win()
+	public static void Win(int score = 50, int time = 60)
 	{
 		Globals.Instance.alternativeRule.val = true;
-		Continue("1:12S", "2:" + Run('H'), "3:" + Run('D'), "4:" + Run('C'), "5:" + Run('S').Replace(" 12S", ""));
+		Continue(score, time, "1:12S", "2:" + Run('H'), "3:" + Run('D'), "4:" + Run('C'), "5:" + Run('S').Replace(" 12S", ""));
 		Host.Do("tap " + Card("12S").name, "wait 1");
 	}
 
