@@ -284,8 +284,8 @@ public class MainScript : MonoBehaviour
             original = null;
         }
         InGameUIHandler.Instance.score = Globals.Instance.stateScore.val;
-        InGameUIHandler.Instance.UpdateMove(Globals.Instance.stateMoves.val);
-        InGameUIHandler.Instance.UpdateTimer(Globals.Instance.stateTime.val);
+        moves = Globals.Instance.stateMoves.val;
+        timer = Globals.Instance.stateTime.val;
 
         Globals.Instance.gameSaved.val = false;
     }
@@ -390,7 +390,6 @@ public class MainScript : MonoBehaviour
         btn_next.interactable = forward.Count > 0;
         btn_previous.interactable = backward.Count > 0;
         timer += Time.deltaTime;
-        _idleTime += Time.deltaTime;
 		if(Globals.Instance.showTime.val){
             lastTick += Time.deltaTime;
 
@@ -547,6 +546,7 @@ public class MainScript : MonoBehaviour
             _deckDragged.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
 
+        if (win) return;
         win = rule.CheckWinState();
         if (win)
         {
@@ -1036,7 +1036,7 @@ public class MainScript : MonoBehaviour
         else
         {
             InGameUIHandler.Instance.SwitchToInGame();
-            backward.RemoveAt(backward.Count - 1);
+            backward.RemoveRange(backward.Count - 2, 2);
         }
     }
 
@@ -1057,6 +1057,7 @@ public class MainScript : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        if (win) return;
         backward.Add(new GameState(rule));
         backward[backward.Count - 1].Save();
     }
