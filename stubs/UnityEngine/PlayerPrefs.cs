@@ -1,4 +1,5 @@
-// Stand-in for Unity's PlayerPrefs (UnityEngine): saved settings, kept in a file under Application.persistentDataPath.
+// Stand-in for Unity's PlayerPrefs (UnityEngine): saved settings, kept in a file under Application.persistentDataPath
+// when Save is called, as Unity writes them to disk.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -28,7 +29,7 @@ namespace UnityEngine
             string[] v;
             return values.TryGetValue(key, out v) && v[0] == kind ? v[1] : null;
         }
-        static void Set(string key, string kind, string value) { values[key] = new[] { kind, value }; Save(); }
+        static void Set(string key, string kind, string value) { values[key] = new[] { kind, value }; }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
