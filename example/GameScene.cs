@@ -76,6 +76,8 @@ public static partial class Scenes
         set.Redo = Btn("btn_redo", pb, label: "REDO");
         set.Hint = Btn("Hint", pb, label: "HINT");
         set.ColorHint = Btn("ColorHint", pb, label: "COLOR HINT");
+        Btn("btn_settings", pb, h, "DisplaySettings", "SETTINGS");
+        Btn("btn_stats", pb, h, "DisplayStats", "STATISTICS");
         h.hintText = Txt("txt_hint", ig, "");
         h.hintText.gameObject.AddComponent<GEAnim>();
         h.adfiller = (RectTransform)Go("adfiller", ig).transform;
@@ -89,8 +91,6 @@ public static partial class Scenes
         set.Resume = Btn("Resume", pu, label: "RESUME");
         set.P_NewGame = Btn("P_NewGame", pu, label: "NEW GAME");
         set.P_Replay = Btn("P_Replay", pu, label: "REPLAY");
-        Btn("P_Settings", pu, h, "DisplaySettings", "SETTINGS");
-        Btn("P_Stats", pu, h, "DisplayStats", "STATISTICS");
         Btn("P_Home", pu, h, "LoadHome", "HOME");
 
         GameObject wu = h.WinUI = Panel("WinUI", c);

@@ -57,6 +57,12 @@ public class GameTests
 		Assert.Single(K.drawDecks[1].cards);
 		Assert.True(K.drawDecks[1].cards[0].showing);
 		Assert.Equal("1", Ui.moveText.text);
+		// the last stock card goes up by itself: the waste stays until the empty stock is tapped
+		Play.Continue("0:-0S", "1:" + Play.Run('H') + " " + Play.Run('D') + " " + Play.Run('C') + " " + Play.Run('S').Substring(3));
+		Host.Do("tap Stock", "wait 1");
+		Assert.Equal("0S", Play.Codes(K.asDecks[0]).Single());
+		Assert.Empty(K.drawDecks[0].cards);
+		Assert.Equal(51, K.drawDecks[1].cards.Count);
 
 		Host.Start();
 		Host.Do("call MainHome.DisplaySettings", "wait 2", "click toggle_alt", "click btn_back", "wait 2");
@@ -159,6 +165,9 @@ public class GameTests
 		Host.Do("key Escape", "wait 1", "click btn_undo", "wait 1");
 		Assert.Empty(K.drawDecks[1].cards);
 		Assert.False(Ms.btn_previous.interactable);
+		// paused, then to the background and back: undo after Resume takes back the last move
+		Host.Do("tap Stock", "click Pause", "wait 1", "background", "foreground", "wait 1", "click Resume", "wait 1", "click btn_undo", "wait 1");
+		Assert.Empty(K.drawDecks[1].cards);
 	}
 
 	[Fact]
@@ -241,23 +250,30 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G14_SettingsAndStatisticsFromPause()
+	public void G14_SettingsAndStatisticsInTheGame()
 	{
 		Host.Start();
 		Host.NewGame();
-		Host.Do("click Pause", "wait 1", "click P_Settings", "wait 2");
+		Host.Do("click btn_settings", "wait 2");
 		Assert.NotNull(GameObject.Find("SettingsScene"));
 		Assert.Null(GameObject.Find("row_alt"));
+		string time = Ui.timerText.text;
+		Host.Do("wait 2");
+		Assert.True(Ms.paused);
+		Assert.Equal(time, Ui.timerText.text);
 		Host.Do("click toggle_moves", "click btn_back", "wait 2");
 		Assert.Null(GameObject.Find("SettingsScene"));
 		Assert.False(G.showMoves.val || Ui.moveText.gameObject.activeInHierarchy);
 		Assert.True(Ui.InGameUI.activeSelf);
-		Host.Do("click P_Stats", "wait 2");
+		Assert.False(Ui.PauseUI.activeSelf || Ms.paused);
+		Assert.True(Ui.timerText.gameObject.activeInHierarchy);
+		Host.Do("click btn_stats", "wait 2");
+		Assert.False(Ui.InGameUI.activeSelf);
 		Assert.Equal("1", GameObject.Find("lost0").GetComponent<Text>().text);
-		Host.Do("key Escape", "wait 2");
+		Host.Do("click btn_back", "wait 2");
 		Assert.Null(GameObject.Find("StatScene"));
-		Host.Do("click Resume", "wait 1");
-		Assert.False(Ms.paused);
+		Assert.True(Ui.InGameUI.activeSelf);
+		Assert.False(Ui.PauseUI.activeSelf || Ms.paused);
 	}
 
 	[Fact]
@@ -292,6 +308,11 @@ public class GameTests
 		Assert.Equal(score - 2, Ui.score);
 		Assert.Equal("1", Ui.moveText.text);
 		Assert.StartsWith("00:1", Ui.timerText.text);
+		// Replay starts the score clock again
+		Host.Do("wait 7", "click Pause", "wait 1", "click P_Replay", "wait 1");
+		score = Ui.score;
+		Host.Do("wait 4");
+		Assert.Equal(score, Ui.score);
 	}
 }
 
@@ -382,5 +403,5 @@ static class Play
 		Host.Do("tap " + Card("12S").name, "wait 1");
 	}
 
-	static string Run(char suit) { return string.Join(" ", Enumerable.Range(0, 13).Select(v => v + "" + suit)); }
+	public static string Run(char suit) { return string.Join(" ", Enumerable.Range(0, 13).Select(v => v + "" + suit)); }
 }

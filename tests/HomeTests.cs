@@ -85,6 +85,12 @@ public class HomeTests
 		Assert.True(mh.QuitUI.activeSelf);
 		Host.Do("click QuitNo", "wait 1");
 		Assert.True(mh.HomeUI.activeSelf);
+		// Escape on Statistics returns to Settings alone, as its BACK does
+		Host.Do("click Settings", "wait 2", "click btn_stats", "wait 2", "key Escape", "wait 2");
+		Assert.Null(GameObject.Find("StatScene"));
+		Assert.NotNull(GameObject.Find("SettingsScene"));
+		Assert.False(mh.HomeUI.activeSelf);
+		Host.Do("key Escape", "wait 2");
 		Host.Do("click Quit", "wait 1", "click QuitYes", "wait 1");
 		Assert.True(EngineHost.quitRequested);
 	}
@@ -171,7 +177,7 @@ public class HomeTests
 		Assert.Same(card.fronts[2], card.front);
 		Assert.Equal("back1", card.icnBack.sprite.name);
 
-		Host.Do("click Pause", "wait 1", "click P_Settings", "wait 2");
+		Host.Do("click btn_settings", "wait 2");
 		Assert.Null(GameObject.Find("toggle_alt"));
 		Host.Do("click toggle_moves", "wait 1", "call SettingsScript.SettingsVerso 2");
 		Assert.True(ui.moveText.transform.parent.gameObject.activeSelf);

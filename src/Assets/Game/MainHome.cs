@@ -232,7 +232,6 @@ public class MainHome : MonoBehaviour {
 		
 		if(GameObject.Find("StatScene")) {
 			FindObjectOfType<StatisticScript>().Back();
-			StartCoroutine(FadeInHome());
 		}
 		else if(GameObject.Find("SettingsScene")) {
 			FindObjectOfType<SettingsScript>().Back();

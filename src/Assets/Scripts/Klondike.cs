@@ -784,7 +784,7 @@ public class Klondike : AbstractRule
             this.drawDecks[0].RemoveCard(lastCard2);
             this.drawDecks[1].AddCard(lastCard2, true);
             lastCard2.showing = true;
-            if (this.MoveAutoAs(lastCard2))
+            if (this.MoveAutoAs(lastCard2) && this.drawDecks[0].cards.Count > 0)
             {
                 return this.DrawCards();
             }

@@ -250,6 +250,7 @@ public class MainScript : MonoBehaviour
         win = false;
         moves = 0;
         timer = 0f;
+        lastTick = 0f;
         InGameUIHandler.Instance.score = 0;
 		InGameUIHandler.Instance.started = true;
         started = true;
@@ -1045,6 +1046,7 @@ public class MainScript : MonoBehaviour
         if (!focusStatus && !win && started)
         {
             backward.RemoveAt(backward.Count - 1);
+            if (paused) return;
             paused = false;
             PauseGame(true);
         }
