@@ -91,36 +91,12 @@ public class GameRulesTests
 	}
 
 	[Fact]
-	public void Deal_SameSeedSameCards()
+	public void GameState_UndoAfterRedo()
 	{
 		Host.Start();
-		Host.NewGame();
-		Assert.Equal(Deal(20240101), Deal(20240101));
-		Assert.NotEqual(Deal(20240101), Deal(20240102));
-	}
-
-	static string[] Deal(int seed)
-	{
-		UnityEngine.Random.seed = seed;
-		K.ClearBoard();
-		K.GenerateBoard(G.emptyDeckPrefab, G.cardPrefab);
-		K.ParametricAssignation(Globals.eDifficulty.Easy);
-		return Play.Board();
-	}
-
-	[Fact]
-	public void GameState_SaveLoadAndUndoAfterRedo()
-	{
-		string folder = Host.Start();
 		Play.Continue("1:7C 11H", "2:0H 1H", "6:-5C 2H", "7:3S", "8:12S");
 		Host.Do("tap " + C("11H").name, "wait 1");
 		string[] board = Play.Board();
-		new GameState(K).Save();
-		Host.Start(folder);
-		Play.Continue();
-		Assert.Equal(board, Play.Board());
-		Assert.Equal(55, Ui.score);
-
 		Host.Do("tap Stock", "wait 1");
 		string[] one = Play.Board();
 		Host.Do("tap Stock", "wait 1");

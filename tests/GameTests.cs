@@ -203,7 +203,7 @@ public class GameTests
 		Play.Win();
 		Host.Do("click W_NewGame", "wait 2");
 		Assert.False(Ui.WinUI.activeSelf);
-		Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, K.gameDecks.Select(d => d.cards.Count));
+		Assert.Equal(28, K.gameDecks.Sum(d => d.cards.Count) + K.asDecks.Sum(d => d.cards.Count));
 	}
 
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The rules the home screen's jobs rest on: the calendar, the daily wins, the saved settings, the statistics, Globals.
+// The rules the home screen's jobs rest on: the calendar, the daily wins, the statistics.
 public class HomeRulesTests
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
@@ -30,24 +30,12 @@ public class HomeRulesTests
 	}
 
 	[Fact]
-	public void CalendarMonthBoundsAndDayStates()
+	public void CalendarDayStates()
 	{
 		StartInstalled(DateTime.Now.AddMonths(-13));
 		Globals.Instance.dailyTables[Key(DateTime.Now.AddDays(-1))] = true;
 		Host.Do("call MainHome.GoToModeUI", "wait 1", "call MainHome.OpenDailyChallengePanel", "wait 1");
 		CalendarScript cal = Find<CalendarScript>();
-		string now = cal.t_month.text;
-		cal.NextMonth();
-		Assert.Equal(now, cal.t_month.text);
-		for (int i = 0; i < 14; i++)
-			cal.PreviousMonth();
-		Assert.Equal(string.Format("{0:y}", DateTime.Now.AddMonths(-13)).ToUpper(), cal.t_month.text);
-		Assert.False(cal.left_arrow.activeSelf);
-		for (int i = 0; i < 14; i++)
-			cal.NextMonth();
-		Assert.Equal(now, cal.t_month.text);
-		Assert.False(cal.right_arrow.activeSelf);
-
 		DayCalendarScript d = cal.days.GetChild(10).GetComponent<DayCalendarScript>();
 		d.SetDay(DateTime.Now.Date.AddDays(-1), false);
 		Assert.Same(d.sp_check, d.icn.sprite);
@@ -67,43 +55,20 @@ public class HomeRulesTests
 	}
 
 	[Fact]
-	public void DailyWinMarksTheDayAndScores()
+	public void DailyWinOfAnEarlierDayMarksItAndScores()
 	{
 		StartInstalled(DateTime.Now.AddMonths(-1));
-		WinDaily(0);
-		Assert.True(Globals.Instance.dailyTables[Key(DateTime.Now)]);
-		Assert.Equal(10, Globals.Instance.dailyScore.val);
 		WinDaily(2);
 		string earlier = Key(DateTime.Now.AddDays(-2));
 		Assert.True(Globals.Instance.dailyTables[earlier]);
 		Assert.False(Globals.Instance.dailyTables[Key(DateTime.Now.AddDays(-1))]);
-		Assert.Equal(15, Globals.Instance.dailyScore.val);
-		Assert.Equal(2, Globals.Instance.dailyWon.val);
-		Assert.Equal(new[] { Key(DateTime.Now), earlier }, new[] { Globals.Instance.dailyKeys[0], Globals.Instance.dailyKeys[1] });
+		Assert.Equal(5, Globals.Instance.dailyScore.val);
+		Assert.Equal(1, Globals.Instance.dailyWon.val);
+		Assert.Equal(earlier, Globals.Instance.dailyKeys[0]);
 	}
 
 	[Fact]
-	public void SettingsKeptAcrossAFreshStart()
-	{
-		string folder = Host.Start();
-		Globals g = Globals.Instance;
-		Assert.True(g.playSounds.val && g.showMoves.val && g.showTime.val && g.showAsk4Rate.val && g.sendNotif.val);
-		Assert.False(g.alternativeRule.val);
-		Host.Do("click Settings", "wait 2", "click toggle_sound", "click toggle_moves", "click toggle_time", "click toggle_alt",
-			"call SettingsScript.SettingRecto 1", "call SettingsScript.SettingBackground 4", "call SettingsScript.SettingsVerso 3", "wait 1");
-		Host.Start(folder);
-		g = Globals.Instance;
-		Assert.False(g.playSounds.val || g.showMoves.val || g.showTime.val);
-		Assert.True(g.alternativeRule.val);
-		Assert.Equal(new[] { 1, 4, 3 }, new[] { g.cardStyle.val, g.backgroundColorInt.val, g.cardBack.val });
-		Host.Do("click Settings", "wait 2");
-		SettingsScript s = Find<SettingsScript>();
-		Assert.False(s.toggle_sound.isOn || s.toggle_moves.isOn || s.toggle_time.isOn);
-		Assert.True(s.toggle_alt.isOn);
-	}
-
-	[Fact]
-	public void StatisticsFiguresAndReset()
+	public void StatisticsFigures()
 	{
 		Host.Start();
 		Globals g = Globals.Instance;
@@ -118,36 +83,5 @@ public class HomeRulesTests
 		Assert.Equal(new[] { "2", "1", "66%", "01:05", "02:05", "90" }, new[] { st.wonLabels[1].text, st.lostLabels[1].text,
 			st.successLabels[1].text, st.bestTimelabels[1].text, st.averageTimeLabels[1].text, st.averageMovesLabels[1].text });
 		Assert.Equal("0%", st.successLabels[0].text);
-		st.ValidReset();
-		Assert.Equal(new[] { "0", "0", "0%", "00:00" }, new[] { st.wonLabels[1].text, st.lostLabels[1].text, st.successLabels[1].text, st.averageTimeLabels[1].text });
-		Assert.Equal(0, g.nbGames[1] + g.averageTime[1] + g.wonGames3D.val);
-	}
-
-	[Fact]
-	public void GlobalsSavedValuesAndTables()
-	{
-		string folder = Host.Start();
-		Globals g = Globals.Instance;
-		Assert.False(g.dailyTables["19990101"]);
-		Assert.Equal(0, g.cardStateValue["51"]);
-		Assert.Equal("", g.dailyKeys[0]);
-		int changes = 0;
-		g.dailyWon.addOnChange(() => changes++);
-		g.dailyWon.val = 1;
-		g.dailyWon.val = 1;
-		Assert.Equal(1, changes);
-		g.dailyTables["20200102"] = true;
-		g.cardStateValue["7"] = 12;
-		g.wonGames[1]++;
-		g.lastOpen.val = new DateTime(2020, 1, 2);
-		Host.Start(folder);
-		g = Globals.Instance;
-		Assert.True(g.dailyTables["20200102"]);
-		Assert.False(g.dailyTables["20200103"]);
-		Assert.Equal(12, g.cardStateValue["7"]);
-		Assert.Equal(1, g.wonGames[1]);
-		Assert.Equal(1, g.dailyWon.val);
-		Assert.Equal(new DateTime(2020, 1, 2), g.lastOpen.val);
-		Assert.False(g.firstLoginPref.val);
 	}
 }

@@ -40,6 +40,9 @@ public class HomeTests
 	public void H1_StartAppliesSettingsAndKeepsVisits()
 	{
 		string folder = Host.Start();
+		Globals g = Globals.Instance;
+		Assert.True(g.playSounds.val && g.showMoves.val && g.showTime.val && g.showAsk4Rate.val && g.sendNotif.val);
+		Assert.False(g.alternativeRule.val);
 		Assert.True(GameServices.isSignedIn());
 		Assert.Single(Alerts.scheduled);
 		Assert.Equal(DateTime.Now.Date, Globals.Instance.dayInstall.val.Date);

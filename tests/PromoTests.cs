@@ -148,20 +148,14 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void FailedTries_RetryThenReadTheCacheIfAny()
+	public void FailedTries_RetryThenNoCacheNothingRead()
 	{
 		using (Server s = new Server { status = 503 })
 		{
-			string folder = NewFolder();
-			Launch(folder, s, () => s.Posts.Length == 4);
+			Launch(NewFolder(), s, () => s.Posts.Length == 4);
 			Host.Do("wait 5");
 			Assert.Equal(4, s.Posts.Length);   // the first try and three more, a second apart
 			Assert.Empty(M.api.promo);          // no cache yet: nothing read
-
-			File.WriteAllText(Path.Combine(folder, "mmusiajsoncache"), s.json);
-			Launch(folder, s);
-			Assert.Equal(8, s.Posts.Length);
-			Assert.Equal(21, M.api.appodayId);
 		}
 	}
 

@@ -33,7 +33,7 @@ namespace UnityEngine
         public static void Quit() { EngineHost.Quit(); }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { Android = 11 }
 
     public enum SystemLanguage
     {

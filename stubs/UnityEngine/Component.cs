@@ -52,6 +52,5 @@ namespace UnityEngine
         }
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Scheduler.Stop(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Scheduler.Stop(this, routine); }
-        public void StopAllCoroutines() { Scheduler.StopAll(this); }
     }
 }

@@ -132,10 +132,10 @@ namespace UnityEngine
         public static void KeyUp(KeyCode k) { Input.keysUp.Add(k); }
         // (host's) The pointer's place in screen pixels (Input.mousePosition).
         public static Vector3 mousePosition { get { return Input.mouse; } set { Input.mouse = value; } }
-        // (host's) A mouse button pressed: GetMouseButtonDown during the next frame, GetMouseButton until MouseUp.
-        public static void MouseDown(int button = 0) { Input.mouseDown[button] = true; Input.mouseHeld[button] = true; }
+        // (host's) A mouse button pressed: GetMouseButtonDown during the next frame.
+        public static void MouseDown(int button = 0) { Input.mouseDown[button] = true; }
         // (host's) A mouse button let go: GetMouseButtonUp during the next frame.
-        public static void MouseUp(int button = 0) { Input.mouseUp[button] = true; Input.mouseHeld[button] = false; }
+        public static void MouseUp(int button = 0) { Input.mouseUp[button] = true; }
 
         // (host's) The application leaving (true) or coming back (false): OnApplicationPause to every active behaviour.
         public static void ApplicationPause(bool paused)
@@ -159,7 +159,7 @@ namespace UnityEngine
     internal static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        internal static readonly List<KeyValuePair<Object, double>> toDestroy = new List<KeyValuePair<Object, double>>();
+        internal static readonly List<Object> toDestroy = new List<Object>();
         internal static int loading, buildingPrefab;
         internal static List<Component> collect;   // components whose Awake waits (scene build, clone)
         static int counter;
@@ -259,20 +259,15 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void Destroy(Object obj, float t)
-        {
-            toDestroy.Add(new KeyValuePair<Object, double>(obj, Time.now + t));
-        }
-
-        // At the end of the frame: the objects whose Destroy time has come.
+        // At the end of the frame: the objects Destroy was given.
         internal static void DestroyDue()
         {
-            List<KeyValuePair<Object, double>> due;
-            while ((due = toDestroy.FindAll(d => d.Value <= Time.now + 1e-6)).Count > 0)
+            while (toDestroy.Count > 0)
             {
-                toDestroy.RemoveAll(d => d.Value <= Time.now + 1e-6);
-                foreach (KeyValuePair<Object, double> d in due)
-                    if (d.Key) DestroyNow(d.Key);
+                List<Object> due = new List<Object>(toDestroy);
+                toDestroy.Clear();
+                foreach (Object d in due)
+                    if (d) DestroyNow(d);
             }
         }
 

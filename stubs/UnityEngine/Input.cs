@@ -7,14 +7,13 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-        internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3], mouseHeld = new bool[3];
+        internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
         internal static Vector3 mouse;
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
         public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
-        public static bool GetMouseButton(int button) { return mouseHeld[button]; }
         public static Vector3 mousePosition { get { return mouse; } }
 
         // The host drives the pointer as a mouse: there are no touches.
@@ -31,7 +30,6 @@ namespace UnityEngine
         internal static void Clear()
         {
             EndFrame();
-            Array.Clear(mouseHeld, 0, 3);
             mouse = new Vector3(0, 0, 0);
             multiTouchEnabled = true;
         }

@@ -32,7 +32,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 
         // Destroyed at the end of the frame (or when t seconds of simulated time have passed).
-        public static void Destroy(Object obj, float t = 0f) { if (obj) Engine.Destroy(obj, t); }
+        public static void Destroy(Object obj) { if (obj) Engine.toDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
         // The game only loads scenes additively: nothing is unloaded, so there is nothing to keep.
         public static void DontDestroyOnLoad(Object target) { }

@@ -33,14 +33,13 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1, 1);
-        public Vector2 offset;
 
         // The box at the object's world place and scale.
         public override Bounds bounds
         {
             get
             {
-                Vector3 c = transform.TransformPoint(new Vector3(offset.x, offset.y, 0));
+                Vector3 c = transform.TransformPoint(Vector3.zero);
                 Vector3 s = transform.lossyScale;
                 return new Bounds(new Vector3(c.x, c.y, 0), new Vector3(System.Math.Abs(size.x * s.x), System.Math.Abs(size.y * s.y), 0));
             }

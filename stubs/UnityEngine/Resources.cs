@@ -9,21 +9,15 @@ namespace UnityEngine
         readonly byte[] _bytes;
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text { get { return System.Text.Encoding.UTF8.GetString(_bytes); } }
-        public byte[] bytes { get { return _bytes; } }
     }
 
     public static class Resources
     {
-        // <program folder>/Resources/<path>.txt (or .json, .bytes); null if there is none.
+        // A text asset: <program folder>/Resources/<path>.txt; null if there is none.
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(T) != typeof(TextAsset)) return null;
-            foreach (string ext in new[] { ".txt", ".json", ".bytes" })
-            {
-                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
-                if (File.Exists(file)) return (T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-            }
-            return null;
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+            return File.Exists(file) ? (T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) } : null;
         }
     }
 }

@@ -74,9 +74,9 @@ namespace UnityEngine
         // Moves along the object's own axes.
         public void Translate(Vector3 translation) { position = position + rotation * translation; }
 
-        public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        // The world place and scale stay.
+        public void SetParent(Transform p)
         {
             if (p == _parent) return;
             Vector3 pos = position, scale = lossyScale;
@@ -84,28 +84,16 @@ namespace UnityEngine
             if (_parent != null) Engine.RemoveRef(_parent.children, this);
             _parent = p;
             if (p != null) p.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = pos;
-                Vector3 ps = p == null ? new Vector3(1, 1, 1) : p.lossyScale;
-                _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
-            }
+            position = pos;
+            Vector3 ps = p == null ? new Vector3(1, 1, 1) : p.lossyScale;
+            _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             if (before != go.activeInHierarchy) Engine.ActiveChanged(go, !before);
         }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        // The child of that name (a path "a/b" goes down), active or not.
-        public Transform FindChild(string name)
-        {
-            Transform t = this;
-            foreach (string part in name.Split('/'))
-            {
-                t = t.children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
+        // The child of that name, active or not.
+        public Transform FindChild(string name) { return children.Find(c => c.name == name); }
         public void SetAsFirstSibling()
         {
             if (_parent == null) return;

@@ -52,17 +52,7 @@ namespace UnityEngine
                     request.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
                 }
                 if (headers != null)
-                {
-                    foreach (KeyValuePair<string, string> h in headers)
-                    {
-                        if (request.Content != null && h.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
-                        {
-                            request.Content.Headers.Remove(h.Key);
-                            request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                        }
-                        else request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                    }
-                }
+                    foreach (KeyValuePair<string, string> h in headers) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using (HttpResponseMessage response = await client.SendAsync(request))
                 {
                     Dictionary<string, string> got = new Dictionary<string, string>();

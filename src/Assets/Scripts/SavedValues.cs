@@ -7,18 +7,16 @@ using UnityEngine;
 public class SavedInt
 {
 	string key;
-	int defaultValue;
 	Action onChange;
 
-	public SavedInt(string key, int defaultValue = 0)
+	public SavedInt(string key)
 	{
 		this.key = key;
-		this.defaultValue = defaultValue;
 	}
 
 	public int val
 	{
-		get { return PlayerPrefs.GetInt(key, defaultValue); }
+		get { return PlayerPrefs.GetInt(key, 0); }
 		set
 		{
 			if (value == val)
