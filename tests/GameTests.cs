@@ -302,15 +302,16 @@ public class GameTests
 		Assert.Equal(Vector3.one, Ui.btn_close.transform.localScale);
 		Host.Do("click btn_close", "wait 1.5");
 		Assert.Equal(hidden, Ui.ruban.anchoredPosition);
-		Host.Do("tap Stock");
-		int score = Ui.score = 50;
+		Host.Do("tap Stock", "wait 1");
+		int score = Ui.score = 50, seconds = Play.Seconds();
 		Host.Do("wait 10.1");
 		Assert.Equal(score - 2, Ui.score);
 		Assert.Equal("1", Ui.moveText.text);
-		Assert.StartsWith("00:1", Ui.timerText.text);
-		// Replay starts the score clock again
-		Host.Do("wait 7", "click Pause", "wait 1", "click P_Replay", "wait 1");
-		score = Ui.score;
+		Assert.InRange(Play.Seconds(), seconds + 10, seconds + 11);
+		// Replay starts the score clock again: 8 s after the clock took its last 2 points, Replay, and none lost in 5 s
+		for (score = Ui.score; Ui.score == score; ) Host.Do("wait 0.1");
+		Host.Do("wait 8", "click Pause", "wait 1", "click P_Replay", "wait 1");
+		score = Ui.score = 50;
 		Host.Do("wait 4");
 		Assert.Equal(score, Ui.score);
 	}

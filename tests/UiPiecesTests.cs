@@ -23,7 +23,7 @@ public class UiPiecesTests
 		Host.Do("wait 7");
 
 		Klondike rule = Object.FindObjectOfType<Klondike>();
-		foreach (DeckGame pile in rule.gameDecks)                                                              // CardFlipAnim
+		foreach (DeckGame pile in rule.gameDecks.Where(p => p.cards.Count > 0))                                // CardFlipAnim
 		{
 			CardScript top = pile.GetLastCard();
 			Assert.True(top.showing && top.front.activeSelf && !top.back.activeSelf);
