@@ -31,7 +31,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
         public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 
-        // Destroyed at the end of the frame (or when t seconds of simulated time have passed).
+        // Destroyed at the end of the frame.
         public static void Destroy(Object obj) { if (obj) Engine.toDestroy.Add(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
         // The game only loads scenes additively: nothing is unloaded, so there is nothing to keep.

@@ -6,9 +6,8 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        readonly byte[] _bytes;
-        internal TextAsset(byte[] bytes) { _bytes = bytes; }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(_bytes); } }
+        internal TextAsset(string text) { this.text = text; }
+        public string text { get; }
     }
 
     public static class Resources
@@ -17,7 +16,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
-            return File.Exists(file) ? (T)(Object)new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) } : null;
+            return File.Exists(file) ? (T)(Object)new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
         }
     }
 }
