@@ -79,14 +79,15 @@ public class GameTests
 	public void G4_DragCardAndRun()
 	{
 		Host.Start();
-		Play.Continue("2:0H 1H", "6:-5C 12S 11H 10S", "7:-6C 12C", "8:-7C 2H", "9:-8C 3H");
+		// Foundation1 stands above Pile4, whose 3S would also take the 2H: the 2H goes to the foundation alone
+		Play.Continue("2:0H 1H", "6:-5C 12S 11H 10S", "7:-6C 12C", "8:-7C 2H", "9:-8C 3S");
 		Host.Do("drag " + Play.Card("11H").name + " to " + Play.Card("12C").name, "wait 1");
 		Host.Do("drag " + Play.Card("2H").name + " to Foundation1", "wait 1");
-		Host.Do("drag " + Play.Card("3H").name + " to " + Play.Card("11H").name, "wait 1");
+		Host.Do("drag " + Play.Card("3S").name + " to " + Play.Card("11H").name, "wait 1");
 		Assert.Equal(new[] { "6C", "12C", "11H", "10S" }, Play.Codes(K.gameDecks[1]));
 		Assert.Equal(new[] { "0H", "1H", "2H" }, Play.Codes(K.asDecks[0]));
 		Assert.True(Play.Card("7C").showing);
-		Assert.Equal(new[] { "8C", "3H" }, Play.Codes(K.gameDecks[3]));
+		Assert.Equal(new[] { "8C", "3S" }, Play.Codes(K.gameDecks[3]));
 		Assert.Equal("12", Ui.moveText.text);
 	}
 

@@ -217,6 +217,12 @@ public class HomeTests
 	[Fact]
 	public void H7_AskForRateButtons()
 	{
+		Host.Start();
+		Ask4RateScript lower = Object.Instantiate(Globals.Instance.askPrefab).GetComponent<Ask4RateScript>();
+		lower.AskText.text = "Do you like %1s?";   // the app's name in either case of the placeholder
+		Host.Do("wait 0.1");
+		Assert.Equal("DO YOU LIKE SOLITAIRE?", lower.AskText.text);
+
 		foreach (string press in new[] { "Yes", "No", "Close", "NeverAgain" })
 		{
 			string folder = Host.Start();

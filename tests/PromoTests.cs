@@ -112,12 +112,16 @@ public class PromoTests
 			Assert.Equal(21, M.api.appodayId);
 			Assert.Equal(s.json, File.ReadAllText(Path.Combine(folder, "mmusiajsoncache")));
 			Assert.Equal(1, PlayerPrefs.GetInt("MMUSIA_launchCount"));
+			string answer = s.json;
+			s.json = "<html>Down for maintenance</html>";   // an answer that is not the API's: tried again, then the cache
+			Launch(folder, s);
+			Assert.Equal((5, answer), (s.Posts.Length, File.ReadAllText(Path.Combine(folder, "mmusiajsoncache"))));
 			s.Dispose();
 			Launch(folder, s);
 		}
 		Assert.Equal(new[] { 11, 12, 13 }, M.api.promo.Select(p => p.promoId));
 		Assert.Equal("Example App of the Day", M.api.appodayName);
-		Assert.Equal(2, PlayerPrefs.GetInt("MMUSIA_launchCount"));
+		Assert.Equal(3, PlayerPrefs.GetInt("MMUSIA_launchCount"));
 	}
 
 	[Fact]

@@ -106,6 +106,12 @@ public class UiPiecesTests
 		Host.Do("wait 3.1");
 		Assert.Equal(new[] { new Vector2(110, 0), new Vector2(10, 0), new Vector2(110, 0) }, ends);
 		Assert.True(p.isPlaying);
+		p.Stop();
+		(p.effect, p.time) = (Tween.Effect.Loop, 0.5f);
+		ends.Clear();
+		p.PlayReverse();
+		Host.Do("wait 1.1");
+		Assert.Equal(new[] { new Vector2(10, 0), new Vector2(10, 0) }, ends);   // a reverse loop runs in reverse each time
 
 		TweenColor c = Tweened<TweenColor>();
 		Image img = c.GetComponent<Image>();
@@ -116,6 +122,12 @@ public class UiPiecesTests
 		c.PlayReverse();
 		Host.Do("wait 0.6");
 		Assert.Equal(1f, img.color.a);
+		List<float> alphas = new List<float>();
+		c.OnFinish = () => alphas.Add(img.color.a);
+		c.effect = TweenColor.Effect.Loop;
+		c.PlayReverse();
+		Host.Do("wait 1.1");
+		Assert.Equal(new[] { 1f, 1f }, alphas);
 
 		TweenAnchor a = Tweened<TweenAnchor>();
 		RectTransform art = a.GetComponent<RectTransform>();

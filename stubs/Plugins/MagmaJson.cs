@@ -7,11 +7,18 @@ namespace RenriVan
 	public static class MagmaJson
 	{
 		// Objects as Dictionary<string, object>, arrays as List<object>, strings, whole numbers as long,
-		// other numbers as double, true / false as bool, null as null.
+		// other numbers as double, true / false as bool, null as null; text that is not JSON as null.
 		public static object Deserialize(string json)
 		{
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				return read(doc.RootElement);
+			try
+			{
+				using (JsonDocument doc = JsonDocument.Parse(json))
+					return read(doc.RootElement);
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
 		}
 
 		static object read(JsonElement e)

@@ -18,8 +18,10 @@ namespace UnityEngine.UI
     {
         public Texture texture;
 
-        // The texture it shows (RawImage's own texture).
-        public Texture mainTexture { get { return texture; } }
+        static readonly Texture white = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+
+        // The texture it shows: its own, or Unity's plain white one while it has none.
+        public Texture mainTexture { get { return texture != null ? texture : white; } }
     }
 
     public class Text : Graphic

@@ -13,7 +13,7 @@ public class CheckAppofDay : MonoBehaviour
 
     void Update()
     {
-        if (appTexture.mainTexture != null)
+        if (appTexture.texture != null)
         {
             GetComponent<Image>().enabled = true;
             Destroy(this);

@@ -214,6 +214,7 @@ public class Klondike : AbstractRule
             if (flag2)
             {
                 this.ParametricAssignation(dif);
+                return;
             }
             break;
         }
@@ -349,7 +350,7 @@ public class Klondike : AbstractRule
         }
         if (num != 1)
         {
-            num = UnityEngine.Random.Range(1, num - 1);
+            num = UnityEngine.Random.Range(1, num + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
@@ -386,7 +387,7 @@ public class Klondike : AbstractRule
         }
         if (num != 1)
         {
-            num = UnityEngine.Random.Range(1, num - 1);
+            num = UnityEngine.Random.Range(1, num + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
@@ -423,7 +424,7 @@ public class Klondike : AbstractRule
         }
         if (num != 1)
         {
-            num = UnityEngine.Random.Range(1, num - 1);
+            num = UnityEngine.Random.Range(1, num + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
@@ -460,7 +461,7 @@ public class Klondike : AbstractRule
         }
         if (num != 1)
         {
-            num = UnityEngine.Random.Range(1, num - 1);
+            num = UnityEngine.Random.Range(1, num + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {

@@ -689,6 +689,7 @@ public class MainScript : MonoBehaviour
             }
         }
 
+        if (!accepted)
         foreach (DeckGame d in rule.gameDecks)
         {
             float i = d.transform.localPosition.x;
@@ -712,6 +713,7 @@ public class MainScript : MonoBehaviour
                             d.RecalculatePos(true);
                             break;}
                     }
+                    if (!accepted)
                     for (int i2 = 0; i2 < _deckDragged.cards.Count; i2++)
                     {d.AddCard(_deckDragged.cards[i2], true);}
 

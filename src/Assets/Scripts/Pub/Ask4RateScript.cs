@@ -29,8 +29,8 @@ public class Ask4RateScript : MonoBehaviour {
 			CommonAnalytics.ShowAsk4RateIngame ();
 		}
 
-		AskText.text = AskText.text.Replace ("%1S", TextManager.translate ["app_name"]).ToUpper ();
 		AskText.text = AskText.text.Replace ("%1s", TextManager.translate ["app_name"]).ToUpper ();
+		AskText.text = AskText.text.Replace ("%1S", TextManager.translate ["app_name"]).ToUpper ();
 	}
 
 	public void YesClicked()

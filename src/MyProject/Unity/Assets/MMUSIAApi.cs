@@ -263,6 +263,7 @@ public class mmusia : MonoBehaviour {
 	IEnumerator WaitForRequest(WWW www)
 	{
 		yield return www;
+		bool loaded = false;
 		// check for errors
 		if (www.error == null && www.isDone)
 		{
@@ -284,7 +285,11 @@ public class mmusia : MonoBehaviour {
 
 			Dictionary<string,object> dict = MagmaJson.Deserialize(bodyText) as Dictionary<string,object>;
 
-			
+			// a body that is not the API's JSON counts as a failed try
+			loaded = dict != null;
+			if (loaded)
+			{
+			trycount = 0;
 			loadResultJSONObject (dict);
 			
 			
@@ -294,8 +299,9 @@ public class mmusia : MonoBehaviour {
 
 			if ( System.IO.File.Exists(Application.persistentDataPath+"/mmusiajsoncache") ) System.IO.File.Delete(Application.persistentDataPath+"/mmusiajsoncache");
 			WorkAround.IO.File.WriteAllText(Application.persistentDataPath+"/mmusiajsoncache",bodyText);
+			}
 		}
-		else
+		if (!loaded)
 		{
 			if (trycount <= 2)
 			{

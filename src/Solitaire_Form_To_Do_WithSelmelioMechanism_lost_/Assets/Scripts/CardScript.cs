@@ -200,6 +200,7 @@ public class CardScript : MonoBehaviour
             if (lerpFactor >= 1)
             {
                 isWorldLerping = false;
+                depth = t_depth;
                 StartFadeOut();
             }
         }
@@ -263,7 +264,7 @@ public class CardScript : MonoBehaviour
 
     public void StartLerp(Vector3 _s, Vector3 _t, bool changeDepth = true)
     {
-        from = transform.localPosition;
+        from = _s;
         to = _t;
         speed = 1600;
         lerpFactor = 0;

@@ -114,7 +114,7 @@ public class CardStyleSetter : MonoBehaviour
         {
             icnFigure.color = new Color(icnFigure.color.r, icnFigure.color.g, icnFigure.color.b, f);
         }
-        _f = f;
+        _f = 1 - f;
         _v = v;
     }
 

@@ -46,6 +46,7 @@ public class GameState
             return;
         }
         cardsStates = new List<GameStateCard>();
+        score = i.score;
         foreach (GameStateCard c in i.cardsStates)
         {
             cardsStates.Add(c);

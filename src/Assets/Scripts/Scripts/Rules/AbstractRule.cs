@@ -460,7 +460,7 @@ public abstract class AbstractRule : MonoBehaviour
 
     protected virtual HintScript HintDraw()
     {
-        if (drawDecks.Count == 0)
+        if (drawDecks.Count == 0 || drawDecks[0].cards.Count == 0)
             return null;
 
         CardScript card = drawDecks[0].GetLastCard();

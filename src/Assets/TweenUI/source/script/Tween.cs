@@ -90,7 +90,7 @@ public abstract class Tween : MonoBehaviour
 	void	RestartWithEffect() {
 		if (effect == Effect.Loop)
 		{
-			Play();
+			if (_isReverse) PlayReverse(); else Play();
 		}
 		else if (effect == Effect.Pong)
 		{

@@ -142,7 +142,7 @@ public class TweenColor : MonoBehaviour
 	void	RestartWithEffect() {
 		if (effect == Effect.Loop)
 		{
-			Play();
+			if (_isReverse) PlayReverse(); else Play();
 		}
 		else if (effect == Effect.Pong)
 		{
