@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System;
 using RenriVan;
 
-using WorkAround.IO;
+using System.IO;
 
 [System.Serializable]
 public class ItemNews
@@ -298,7 +298,7 @@ public class mmusia : MonoBehaviour {
 			this.onApiLoaded();
 
 			if ( System.IO.File.Exists(Application.persistentDataPath+"/mmusiajsoncache") ) System.IO.File.Delete(Application.persistentDataPath+"/mmusiajsoncache");
-			WorkAround.IO.File.WriteAllText(Application.persistentDataPath+"/mmusiajsoncache",bodyText);
+			System.IO.File.WriteAllText(Application.persistentDataPath+"/mmusiajsoncache",bodyText);
 			}
 		}
 		if (!loaded)
@@ -314,7 +314,7 @@ public class mmusia : MonoBehaviour {
 				if ( System.IO.File.Exists(Application.persistentDataPath+"/mmusiajsoncache") )
 				{
 					string bodyText = null;
-					bodyText = WorkAround.IO.File.ReadAllText(Application.persistentDataPath+"/mmusiajsoncache");
+					bodyText = System.IO.File.ReadAllText(Application.persistentDataPath+"/mmusiajsoncache");
 					// fallback
 					if (bodyText == null) bodyText = www.text;
 					Dictionary<string,object> dict = MagmaJson.Deserialize(bodyText) as Dictionary<string,object>;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using WorkAround.IO;
+using System.IO;
 
 public class UIRootMMUSIABase : MonoBehaviour {
 	public Camera CameraRoot;
