@@ -16,28 +16,28 @@ public class Klondike : AbstractRule
         {
             for (int i = 0; i < deckDraw.nb_start; i++)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(card);
-                CardScript component = gameObject.GetComponent<CardScript>();
-                component.ms = UnityEngine.Object.FindObjectOfType<MainScript>();
-                component.showing = false;
-                component.free = true;
-                deckDraw.AddCard(component, false);
-                gameObject.transform.localScale = Vector3.one;
-                component.gameObject.SetActive(false);
+                GameObject cardObject = Instantiate(card);
+                CardScript cardScript = cardObject.GetComponent<CardScript>();
+                cardScript.ms = FindObjectOfType<MainScript>();
+                cardScript.showing = false;
+                cardScript.free = true;
+                deckDraw.AddCard(cardScript, false);
+                cardObject.transform.localScale = Vector3.one;
+                cardScript.gameObject.SetActive(false);
             }
         }
         foreach (DeckGame deckGame in this.gameDecks)
         {
             for (int j = 0; j < deckGame.nb_start; j++)
             {
-                GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(card);
-                CardScript component2 = gameObject2.GetComponent<CardScript>();
-                component2.ms = UnityEngine.Object.FindObjectOfType<MainScript>();
-                component2.showing = (j == deckGame.nb_start - 1);
-                component2.free = true;
-                deckGame.AddCard(component2, false);
-                gameObject2.transform.localScale = Vector3.one;
-                component2.gameObject.SetActive(false);
+                GameObject cardObject = Instantiate(card);
+                CardScript cardScript = cardObject.GetComponent<CardScript>();
+                cardScript.ms = FindObjectOfType<MainScript>();
+                cardScript.showing = (j == deckGame.nb_start - 1);
+                cardScript.free = true;
+                deckGame.AddCard(cardScript, false);
+                cardObject.transform.localScale = Vector3.one;
+                cardScript.gameObject.SetActive(false);
             }
         }
     }
@@ -64,42 +64,42 @@ public class Klondike : AbstractRule
             return;
         }
         this._useDraw = false;
-        List<CardScript> list = new List<CardScript>();
+        List<CardScript> cards = new List<CardScript>();
         foreach (DeckGame deckGame in this.gameDecks)
         {
-            foreach (CardScript cardScript in deckGame.cards)
+            foreach (CardScript card in deckGame.cards)
             {
-                cardScript.gameObject.SetActive(true);
-                list.Add(cardScript);
+                card.gameObject.SetActive(true);
+                cards.Add(card);
             }
             deckGame.cards.Clear();
         }
         foreach (DeckDraw deckDraw in this.drawDecks)
         {
-            foreach (CardScript cardScript2 in deckDraw.cards)
+            foreach (CardScript card in deckDraw.cards)
             {
-                cardScript2.gameObject.SetActive(true);
-                list.Add(cardScript2);
+                card.gameObject.SetActive(true);
+                cards.Add(card);
             }
             deckDraw.cards.Clear();
         }
-        int num = 0;
+        int cardIndex = 0;
         for (int i = 0; i < 4; i++)
         {
             for (int j = 0; j < 13; j++)
             {
-                this.asDecks[i].AddCard(list[num], false);
-                list[num].cardColor = (CardScript.eColor)i;
-                list[num].cardValue = j;
-                list[num].showing = true;
-                list[num].name = list[num].cardValue + " of " + list[num].cardColor;
-                list[num].index = num;
-                num++;
+                this.asDecks[i].AddCard(cards[cardIndex], false);
+                cards[cardIndex].cardColor = (CardScript.eColor)i;
+                cards[cardIndex].cardValue = j;
+                cards[cardIndex].showing = true;
+                cards[cardIndex].name = cards[cardIndex].cardValue + " of " + cards[cardIndex].cardColor;
+                cards[cardIndex].index = cardIndex;
+                cardIndex++;
             }
         }
         for (;;)
         {
-            bool flag;
+            bool asDecksEmpty;
             do
             {
                 for (int k = 0; k < 4; k++)
@@ -107,20 +107,20 @@ public class Klondike : AbstractRule
                     if (this.asDecks[k].cards.Count != 0)
                     {
                         CardScript lastCard = this.asDecks[k].GetLastCard();
-                        AbstractDeck abstractDeck = null;
+                        AbstractDeck emptyGameDeck = null;
                         for (int l = 0; l < this.gameDecks.Count; l++)
                         {
                             if (this.gameDecks[l].cards.Count == 0)
                             {
-                                if (abstractDeck == null)
+                                if (emptyGameDeck == null)
                                 {
-                                    abstractDeck = this.gameDecks[l];
+                                    emptyGameDeck = this.gameDecks[l];
                                 }
                             }
                             else
                             {
-                                CardScript lastCard2 = this.gameDecks[l].GetLastCard();
-                                if (!lastCard2.isSameColor(lastCard) && lastCard2.cardValue == lastCard.cardValue + 1)
+                                CardScript gameDeckLastCard = this.gameDecks[l].GetLastCard();
+                                if (!gameDeckLastCard.isSameColor(lastCard) && gameDeckLastCard.cardValue == lastCard.cardValue + 1)
                                 {
                                     this.asDecks[k].RemoveCard(lastCard);
                                     this.gameDecks[l].AddCard(lastCard, false);
@@ -129,89 +129,89 @@ public class Klondike : AbstractRule
                                 }
                             }
                         }
-                        if (lastCard != null && abstractDeck != null && lastCard.cardValue == 12)
+                        if (lastCard != null && emptyGameDeck != null && lastCard.cardValue == 12)
                         {
                             this.asDecks[k].RemoveCard(lastCard);
-                            abstractDeck.AddCard(lastCard, false);
+                            emptyGameDeck.AddCard(lastCard, false);
                         }
                     }
                 }
-                flag = true;
+                asDecksEmpty = true;
                 for (int m = 0; m < 4; m++)
                 {
-                    flag = (flag && this.asDecks[m].cards.Count == 0);
+                    asDecksEmpty = (asDecksEmpty && this.asDecks[m].cards.Count == 0);
                 }
             }
-            while (!flag);
-            int num2 = 52;
+            while (!asDecksEmpty);
+            int toDraw = 52;
             for (int n = 0; n < 7; n++)
             {
-                num2 -= n;
+                toDraw -= n;
             }
-            for (int num3 = 6; num3 >= 0; num3--)
+            for (int nCards = 6; nCards >= 0; nCards--)
             {
                 this.splitDeck();
-                num2 = this.fillHeap(num2, num3);
+                toDraw = this.fillHeap(toDraw, nCards);
             }
-            int num4 = 0;
+            int splits = 0;
             while (this.splitDeck())
             {
-                num4++;
-                if (num4 == 100)
+                splits++;
+                if (splits == 100)
                 {
                     break;
                 }
             }
-            foreach (DeckGame deckGame2 in this.gameDecks)
+            foreach (DeckGame deckGame in this.gameDecks)
             {
-                while (deckGame2.cards.Count > 1 && deckGame2.cards[deckGame2.cards.Count - 2].isFront())
+                while (deckGame.cards.Count > 1 && deckGame.cards[deckGame.cards.Count - 2].isFront())
                 {
-                    CardScript lastCard3 = deckGame2.GetLastCard();
-                    deckGame2.RemoveCard(lastCard3);
-                    this.drawDecks[0].AddCard(lastCard3, false);
+                    CardScript lastCard = deckGame.GetLastCard();
+                    deckGame.RemoveCard(lastCard);
+                    this.drawDecks[0].AddCard(lastCard, false);
                 }
             }
-            for (int num6 = 0; num6 < this.gameDecks.Count; num6++)
+            for (int i = 0; i < this.gameDecks.Count; i++)
             {
-                if (this.gameDecks[num6].cards.Count != num6 + 1)
+                if (this.gameDecks[i].cards.Count != i + 1)
                 {
-                    for (int num7 = num6 + 1; num7 < this.gameDecks.Count; num7++)
+                    for (int j = i + 1; j < this.gameDecks.Count; j++)
                     {
-                        if (this.gameDecks[num6].cards.Count > this.gameDecks[num7].cards.Count)
+                        if (this.gameDecks[i].cards.Count > this.gameDecks[j].cards.Count)
                         {
-                            List<CardScript> list2 = new List<CardScript>();
-                            foreach (CardScript item in this.gameDecks[num6].cards)
+                            List<CardScript> cardsOfI = new List<CardScript>();
+                            foreach (CardScript card in this.gameDecks[i].cards)
                             {
-                                list2.Add(item);
+                                cardsOfI.Add(card);
                             }
-                            List<CardScript> list3 = new List<CardScript>();
-                            foreach (CardScript item2 in this.gameDecks[num7].cards)
+                            List<CardScript> cardsOfJ = new List<CardScript>();
+                            foreach (CardScript card in this.gameDecks[j].cards)
                             {
-                                list3.Add(item2);
+                                cardsOfJ.Add(card);
                             }
-                            this.gameDecks[num6].cards.Clear();
-                            this.gameDecks[num7].cards.Clear();
-                            foreach (CardScript cardScript3 in list2)
+                            this.gameDecks[i].cards.Clear();
+                            this.gameDecks[j].cards.Clear();
+                            foreach (CardScript card in cardsOfI)
                             {
-                                this.gameDecks[num7].AddCard(cardScript3, false);
+                                this.gameDecks[j].AddCard(card, false);
                             }
-                            foreach (CardScript cardScript4 in list3)
+                            foreach (CardScript card in cardsOfJ)
                             {
-                                this.gameDecks[num6].AddCard(cardScript4, false);
+                                this.gameDecks[i].AddCard(card, false);
                             }
                         }
                     }
                 }
             }
-            bool flag2 = false;
-            for (int num8 = 0; num8 < 7; num8++)
+            bool wrongCounts = false;
+            for (int i = 0; i < 7; i++)
             {
-                if (this.gameDecks[num8].cards.Count != num8 + 1)
+                if (this.gameDecks[i].cards.Count != i + 1)
                 {
-                    flag2 = true;
+                    wrongCounts = true;
                 }
             }
-            if (flag2)
+            if (wrongCounts)
             {
                 this.ParametricAssignation(dif);
                 return;
@@ -225,20 +225,20 @@ public class Klondike : AbstractRule
         this.drawDecks[0].Randomize();
         if (dif == Globals.eDifficulty.Medium)
         {
-            foreach (DeckGame deckGame3 in this.gameDecks)
+            foreach (DeckGame deckGame in this.gameDecks)
             {
-                if (deckGame3.cards.Count >= 3)
+                if (deckGame.cards.Count >= 3)
                 {
-                    CardScript cardScript5 = deckGame3.cards[UnityEngine.Random.Range(0, deckGame3.cards.Count)];
-                    CardScript cardScript6 = this.drawDecks[0].cards[UnityEngine.Random.Range(0, this.drawDecks[0].cards.Count)];
-                    int cardValue = cardScript5.cardValue;
-                    CardScript.eColor cardColor = cardScript5.cardColor;
-                    cardScript5.cardValue = cardScript6.cardValue;
-                    cardScript5.cardColor = cardScript6.cardColor;
-                    cardScript6.cardColor = cardColor;
-                    cardScript6.cardValue = cardValue;
-                    cardScript5.name = cardScript5.cardValue + " of " + cardScript5.cardColor;
-                    cardScript6.name = cardScript6.cardValue + " of " + cardScript6.cardColor;
+                    CardScript gameCard = deckGame.cards[UnityEngine.Random.Range(0, deckGame.cards.Count)];
+                    CardScript drawCard = this.drawDecks[0].cards[UnityEngine.Random.Range(0, this.drawDecks[0].cards.Count)];
+                    int cardValue = gameCard.cardValue;
+                    CardScript.eColor cardColor = gameCard.cardColor;
+                    gameCard.cardValue = drawCard.cardValue;
+                    gameCard.cardColor = drawCard.cardColor;
+                    drawCard.cardColor = cardColor;
+                    drawCard.cardValue = cardValue;
+                    gameCard.name = gameCard.cardValue + " of " + gameCard.cardColor;
+                    drawCard.name = drawCard.cardValue + " of " + drawCard.cardColor;
                 }
             }
         }
@@ -246,27 +246,27 @@ public class Klondike : AbstractRule
 
     private int fillHeap(int toDraw, int nCards)
     {
-        int num;
+        int empty;
         do
         {
-            num = this.emptyDeck();
-            if (num == -1)
+            empty = this.emptyDeck();
+            if (empty == -1)
             {
                 toDraw = this.emptyHeap(toDraw);
             }
         }
-        while (num == -1);
+        while (empty == -1);
         while (nCards != 0)
         {
-            int num2 = this.moreTwoCardsDeck();
-            if (num2 == -1)
+            int source = this.moreTwoCardsDeck();
+            if (source == -1)
             {
                 return toDraw;
             }
-            if (num2 != num)
+            if (source != empty)
             {
-                CardScript lastCard = this.gameDecks[num2].GetLastCard();
-                this.gameDecks[num2].RemoveCard(lastCard);
+                CardScript lastCard = this.gameDecks[source].GetLastCard();
+                this.gameDecks[source].RemoveCard(lastCard);
                 lastCard.showing = false;
                 if (toDraw != 0 && UnityEngine.Random.Range(0, 6) <= 1)
                 {
@@ -275,7 +275,7 @@ public class Klondike : AbstractRule
                 }
                 else
                 {
-                    this.gameDecks[num].AddCard(lastCard, false);
+                    this.gameDecks[empty].AddCard(lastCard, false);
                     nCards--;
                 }
             }
@@ -287,14 +287,14 @@ public class Klondike : AbstractRule
     {
         for (int i = 0; i < 100; i++)
         {
-            int num = this.fullDeck();
-            if (this.gameDecks[num].GetFirstCard().showing)
+            int full = this.fullDeck();
+            if (this.gameDecks[full].GetFirstCard().showing)
             {
-                toDraw = toDraw -= this.gameDecks[num].cards.Count;
-                while (this.gameDecks[num].cards.Count != 0)
+                toDraw -= this.gameDecks[full].cards.Count;
+                while (this.gameDecks[full].cards.Count != 0)
                 {
-                    CardScript lastCard = this.gameDecks[num].GetLastCard();
-                    this.gameDecks[num].RemoveCard(lastCard);
+                    CardScript lastCard = this.gameDecks[full].GetLastCard();
+                    this.gameDecks[full].RemoveCard(lastCard);
                     this.drawDecks[0].AddCard(lastCard, false);
                 }
                 return toDraw;
@@ -305,60 +305,56 @@ public class Klondike : AbstractRule
 
     private bool splitDeck()
     {
-        int num = this.moreTwoCardsDeck();
-        int num2 = this.emptyOrReturnedDeck();
-        if (num == -1 || num2 == -1)
+        int source = this.moreTwoCardsDeck();
+        int target = this.emptyOrReturnedDeck();
+        if (source == -1 || target == -1)
         {
             return false;
         }
-        int num3 = 0;
-        while (this.gameDecks[num].cards[num3].isBack())
+        int firstFront = 0;
+        while (this.gameDecks[source].cards[firstFront].isBack())
         {
-            num3++;
+            firstFront++;
         }
-        if (this.gameDecks[num].cards.Count - num3 < 1)
+        if (this.gameDecks[source].cards.Count - firstFront < 1)
         {
             return this.splitDeck();
         }
-        int num4 = UnityEngine.Random.Range(num3, this.gameDecks[num].cards.Count);
-        for (int i = num4, count = this.gameDecks[num].cards.Count; i < count; i++)
+        int cut = UnityEngine.Random.Range(firstFront, this.gameDecks[source].cards.Count);
+        for (int i = cut, count = this.gameDecks[source].cards.Count; i < count; i++)
         {
-            CardScript item = this.gameDecks[num].cards[num4];
-            this.gameDecks[num].cards.Remove(item);
-            this.gameDecks[num2].AddCard(item, false);
+            CardScript item = this.gameDecks[source].cards[cut];
+            this.gameDecks[source].cards.Remove(item);
+            this.gameDecks[target].AddCard(item, false);
         }
         return true;
     }
 
     private int fullDeck()
     {
-        int num = 0;
-        using (List<DeckGame>.Enumerator enumerator = this.gameDecks.GetEnumerator())
+        int count = 0;
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            while (enumerator.MoveNext())
+            if (deckGame.cards.Count > 0 && deckGame.GetFirstCard().isFront())
             {
-                DeckGame deckGame = enumerator.Current;
-                if (deckGame.cards.Count > 0 && deckGame.GetFirstCard().isFront())
-                {
-                    num++;
-                }
+                count++;
             }
         }
-        if (num == 0)
+        if (count == 0)
         {
             return -1;
         }
-        if (num != 1)
+        if (count != 1)
         {
-            num = UnityEngine.Random.Range(1, num + 1);
+            count = UnityEngine.Random.Range(1, count + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
-            DeckGame deckGame2 = this.gameDecks[i];
-            if (deckGame2.cards.Count > 0 && deckGame2.GetFirstCard().isFront())
+            DeckGame deckGame = this.gameDecks[i];
+            if (deckGame.cards.Count > 0 && deckGame.GetFirstCard().isFront())
             {
-                num--;
-                if (num == 0)
+                count--;
+                if (count == 0)
                 {
                     return i;
                 }
@@ -369,33 +365,29 @@ public class Klondike : AbstractRule
 
     private int emptyOrReturnedDeck()
     {
-        int num = 0;
-        using (List<DeckGame>.Enumerator enumerator = this.gameDecks.GetEnumerator())
+        int count = 0;
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            while (enumerator.MoveNext())
+            if (deckGame.cards.Count == 0 || deckGame.GetLastCard().isBack())
             {
-                DeckGame deckGame = enumerator.Current;
-                if (deckGame.cards.Count == 0 || deckGame.GetLastCard().isBack())
-                {
-                    num++;
-                }
+                count++;
             }
         }
-        if (num == 0)
+        if (count == 0)
         {
             return -1;
         }
-        if (num != 1)
+        if (count != 1)
         {
-            num = UnityEngine.Random.Range(1, num + 1);
+            count = UnityEngine.Random.Range(1, count + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
-            DeckGame deckGame2 = this.gameDecks[i];
-            if (deckGame2.cards.Count == 0 || deckGame2.GetLastCard().isBack())
+            DeckGame deckGame = this.gameDecks[i];
+            if (deckGame.cards.Count == 0 || deckGame.GetLastCard().isBack())
             {
-                num--;
-                if (num == 0)
+                count--;
+                if (count == 0)
                 {
                     return i;
                 }
@@ -406,33 +398,29 @@ public class Klondike : AbstractRule
 
     private int moreTwoCardsDeck()
     {
-        int num = 0;
-        using (List<DeckGame>.Enumerator enumerator = this.gameDecks.GetEnumerator())
+        int count = 0;
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            while (enumerator.MoveNext())
+            if (deckGame.cards.Count > 1 && deckGame.GetLastCard().isFront() && deckGame.cards[deckGame.cards.Count - 2].isFront())
             {
-                DeckGame deckGame = enumerator.Current;
-                if (deckGame.cards.Count > 1 && deckGame.GetLastCard().isFront() && deckGame.cards[deckGame.cards.Count - 2].isFront())
-                {
-                    num++;
-                }
+                count++;
             }
         }
-        if (num == 0)
+        if (count == 0)
         {
             return -1;
         }
-        if (num != 1)
+        if (count != 1)
         {
-            num = UnityEngine.Random.Range(1, num + 1);
+            count = UnityEngine.Random.Range(1, count + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
-            DeckGame deckGame2 = this.gameDecks[i];
-            if (deckGame2.cards.Count > 1 && deckGame2.GetLastCard().isFront() && deckGame2.cards[deckGame2.cards.Count - 2].isFront())
+            DeckGame deckGame = this.gameDecks[i];
+            if (deckGame.cards.Count > 1 && deckGame.GetLastCard().isFront() && deckGame.cards[deckGame.cards.Count - 2].isFront())
             {
-                num--;
-                if (num == 0)
+                count--;
+                if (count == 0)
                 {
                     return i;
                 }
@@ -443,33 +431,29 @@ public class Klondike : AbstractRule
 
     private int emptyDeck()
     {
-        int num = 0;
-        using (List<DeckGame>.Enumerator enumerator = this.gameDecks.GetEnumerator())
+        int count = 0;
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            while (enumerator.MoveNext())
+            if (deckGame.cards.Count == 0)
             {
-                DeckGame deckGame = enumerator.Current;
-                if (deckGame.cards.Count == 0)
-                {
-                    num++;
-                }
+                count++;
             }
         }
-        if (num == 0)
+        if (count == 0)
         {
             return -1;
         }
-        if (num != 1)
+        if (count != 1)
         {
-            num = UnityEngine.Random.Range(1, num + 1);
+            count = UnityEngine.Random.Range(1, count + 1);
         }
         for (int i = 0; i < this.gameDecks.Count; i++)
         {
-            DeckGame deckGame2 = this.gameDecks[i];
-            if (deckGame2.cards.Count == 0)
+            DeckGame deckGame = this.gameDecks[i];
+            if (deckGame.cards.Count == 0)
             {
-                num--;
-                if (num == 0)
+                count--;
+                if (count == 0)
                 {
                     return i;
                 }
@@ -486,7 +470,7 @@ public class Klondike : AbstractRule
         }
         if (card.isLastCardFromDeck())
         {
-            bool flag = card.deck.GetType().Equals(typeof(DeckDraw)) && Globals.Instance.alternativeRule.val;
+            bool fromDrawThree = card.deck.GetType().Equals(typeof(DeckDraw)) && Globals.Instance.alternativeRule.val;
             foreach (DeckAs deckAs in this.asDecks)
             {
                 if (card.deck.GetType().Equals(typeof(DeckAs)))
@@ -506,17 +490,17 @@ public class Klondike : AbstractRule
                     }
                     deckAs.AddCard(card, true);
                     deckAs.RecalculatePos(true);
-                    if (flag)
+                    if (fromDrawThree)
                     {
-                        int num = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
-                        for (int j = 0; j < num; j++)
+                        int fanned = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
+                        for (int j = 0; j < fanned; j++)
                         {
                             if (this.drawDecks[1].cards.Count - (j + 1) == 0)
                             {
                                 break;
                             }
                             Vector3 newTargetLocalPos = Vector3.zero;
-                            newTargetLocalPos.x = (float)(num - j) * 20f;
+                            newTargetLocalPos.x = (fanned - j) * 20f;
                             this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (j + 1)].StartLerp(newTargetLocalPos, true);
                         }
                     }
@@ -537,11 +521,11 @@ public class Klondike : AbstractRule
                     {
                         InGameUIHandler.Instance.score += 5;
                     }
-                    AbstractDeck deck2 = card.deck;
+                    AbstractDeck deck = card.deck;
                     card.RemoveFromDeck();
                     if (!base.movingAuto && this.as_routine == null)
                     {
-                        this.as_routine = this.AsRoutine(deck2);
+                        this.as_routine = this.AsRoutine(deck);
                         this.StartCoroutine(this.as_routine);
                     }
                     deckGame.AddCard(card, true);
@@ -553,26 +537,26 @@ public class Klondike : AbstractRule
         }
         else if (!card.deck.GetType().Equals(typeof(DeckDraw)))
         {
-            foreach (DeckGame deckGame2 in this.gameDecks)
+            foreach (DeckGame deckGame in this.gameDecks)
             {
-                if (this.IsValideMove(card, deckGame2))
+                if (this.IsValideMove(card, deckGame))
                 {
-                    AbstractDeck deck3 = card.deck;
-                    for (int k = deck3.GetIndexOfCard(card); k < deck3.cards.Count; k++)
+                    AbstractDeck deck = card.deck;
+                    for (int k = deck.GetIndexOfCard(card); k < deck.cards.Count; k++)
                     {
-                        deckGame2.AddCard(deck3.cards[k], true);
+                        deckGame.AddCard(deck.cards[k], true);
                     }
-                    int num2 = deck3.cards.Count - deck3.GetIndexOfCard(card);
-                    for (int l = 0; l < num2; l++)
+                    int toRemove = deck.cards.Count - deck.GetIndexOfCard(card);
+                    for (int l = 0; l < toRemove; l++)
                     {
-                        deck3.RemoveCard(deck3.GetLastCard());
+                        deck.RemoveCard(deck.GetLastCard());
                     }
                     if (!base.movingAuto && this.as_routine == null)
                     {
-                        this.as_routine = this.AsRoutine(deck3);
+                        this.as_routine = this.AsRoutine(deck);
                         this.StartCoroutine(this.as_routine);
                     }
-                    deckGame2.RecalculatePos(true);
+                    deckGame.RecalculatePos(true);
                     SoundEventManager.I.Play(AudioCollection.I.sfx_game_move, 0f);
                     return true;
                 }
@@ -589,59 +573,51 @@ public class Klondike : AbstractRule
         }
         if (card.draggedFromAs)
         {
-            int num = 12;
+            int lowestTop = 12;
             foreach (DeckAs deckAs in this.asDecks)
             {
                 if (deckAs.cards.Count == 0)
                 {
                     return false;
                 }
-                if (deckAs.GetLastCard().cardValue < num)
+                if (deckAs.GetLastCard().cardValue < lowestTop)
                 {
-                    num = deckAs.GetLastCard().cardValue;
+                    lowestTop = deckAs.GetLastCard().cardValue;
                 }
             }
-            if (num != card.cardValue - 1)
+            if (lowestTop != card.cardValue - 1)
             {
                 return false;
             }
             card.draggedFromAs = false;
         }
-        int num2 = 12;
-        using (List<DeckAs>.Enumerator enumerator = this.asDecks.GetEnumerator())
+        int lowest = 12;
+        foreach (DeckAs deckAs in this.asDecks)
         {
-            while (enumerator.MoveNext())
+            if (deckAs.cards.Count == 0)
             {
-                DeckAs deckAs2 = enumerator.Current;
-                if (deckAs2.cards.Count == 0)
-                {
-                    num2 = 0;
-                }
-                else if (deckAs2.GetLastCard().cardValue < num2)
-                {
-                    num2 = deckAs2.GetLastCard().cardValue;
-                }
+                lowest = 0;
+            }
+            else if (deckAs.GetLastCard().cardValue < lowest)
+            {
+                lowest = deckAs.GetLastCard().cardValue;
             }
         }
-        using (List<DeckAs>.Enumerator enumerator = this.asDecks.GetEnumerator())
+        foreach (DeckAs deckAs in this.asDecks)
         {
-            while (enumerator.MoveNext())
+            if (this.IsValideMove(card, deckAs))
             {
-                DeckAs deckAs3 = enumerator.Current;
-                if (this.IsValideMove(card, deckAs3))
+                if (card.cardValue <= lowest + 1)
                 {
-                    if (card.cardValue <= num2 + 1)
+                    card.RemoveFromDeck();
+                    InGameUIHandler.Instance.score += 10;
+                    deckAs.AddCard(card, true);
+                    SoundEventManager.I.Play(AudioCollection.I.sfx_game_toAs, 0f);
+                    if (!this._useDraw)
                     {
-                        card.RemoveFromDeck();
-                        InGameUIHandler.Instance.score += 10;
-                        deckAs3.AddCard(card, true);
-                        SoundEventManager.I.Play(AudioCollection.I.sfx_game_toAs, 0f);
-                        if (!this._useDraw)
-                        {
-                            this.CheckAchievAs();
-                        }
-                        return true;
+                        this.CheckAchievAs();
                     }
+                    return true;
                 }
             }
         }
@@ -653,7 +629,7 @@ public class Klondike : AbstractRule
         bool achiev = this.asDecks[0].cards.Count > 0 && this.asDecks[1].cards.Count > 0 && this.asDecks[2].cards.Count > 0 && this.asDecks[3].cards.Count > 0;
         if (achiev)
         {
-            PluginScript.Instance.submitAchievement(UnityEngine.Object.FindObjectOfType<MainScript>().allAceUp);
+            PluginScript.Instance.submitAchievement(FindObjectOfType<MainScript>().allAceUp);
         }
     }
 
@@ -672,32 +648,26 @@ public class Klondike : AbstractRule
         }
         base.movingAuto = false;
         this.as_routine = null;
-        yield break;
     }
 
     private IEnumerator AsRoutine(List<DeckGame> decks)
     {
         base.movingAuto = true;
-        using (List<DeckGame>.Enumerator enumerator = decks.GetEnumerator())
+        foreach (AbstractDeck deck in decks)
         {
-            while (enumerator.MoveNext())
+            if (deck.cards.Count > 0 && !deck.GetLastCard().showing)
             {
-                AbstractDeck deck = enumerator.Current;
-                if (deck.cards.Count > 0 && !deck.GetLastCard().showing)
-                {
-                    deck.FlipLastCard(true);
-                }
-                while (this.MoveAutoAs(deck.GetLastCard()))
-                {
-                    deck.FlipLastCard(true);
-                    yield return new WaitForSeconds(0.15f);
-                    InGameUIHandler.Instance.score += 10;
-                }
+                deck.FlipLastCard(true);
+            }
+            while (this.MoveAutoAs(deck.GetLastCard()))
+            {
+                deck.FlipLastCard(true);
+                yield return new WaitForSeconds(0.15f);
+                InGameUIHandler.Instance.score += 10;
             }
         }
         base.movingAuto = false;
         this.as_routine = null;
-        yield break;
     }
 
     public override bool IsValideMove(CardScript card, DeckAs receiver)
@@ -759,13 +729,13 @@ public class Klondike : AbstractRule
         }
         if (Globals.Instance.alternativeRule.val)
         {
-            int num = (this.drawDecks[1].cards.Count >= 2) ? 2 : this.drawDecks[1].cards.Count;
-            for (int i = 0; i < num; i++)
+            int count = (this.drawDecks[1].cards.Count >= 2) ? 2 : this.drawDecks[1].cards.Count;
+            for (int i = 0; i < count; i++)
             {
                 this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (i + 1)].StartLerp(Vector3.zero, true);
             }
-            num = ((this.drawDecks[0].cards.Count >= 3) ? 3 : this.drawDecks[0].cards.Count);
-            for (int j = 0; j < num; j++)
+            count = ((this.drawDecks[0].cards.Count >= 3) ? 3 : this.drawDecks[0].cards.Count);
+            for (int j = 0; j < count; j++)
             {
                 CardScript lastCard = this.drawDecks[0].GetLastCard();
                 this.drawDecks[0].RemoveCard(lastCard);
@@ -773,7 +743,7 @@ public class Klondike : AbstractRule
                 this.drawDecks[1].AddCard(lastCard, false);
                 position = lastCard.transform.InverseTransformPoint(position);
                 Vector3 localPosition = lastCard.transform.localPosition;
-                localPosition.x += 20f * (float)j;
+                localPosition.x += 20f * j;
                 lastCard.StartLerp(position, localPosition, true);
                 lastCard.showing = true;
             }
@@ -781,11 +751,11 @@ public class Klondike : AbstractRule
         }
         else
         {
-            CardScript lastCard2 = this.drawDecks[0].GetLastCard();
-            this.drawDecks[0].RemoveCard(lastCard2);
-            this.drawDecks[1].AddCard(lastCard2, true);
-            lastCard2.showing = true;
-            if (this.MoveAutoAs(lastCard2) && this.drawDecks[0].cards.Count > 0)
+            CardScript lastCard = this.drawDecks[0].GetLastCard();
+            this.drawDecks[0].RemoveCard(lastCard);
+            this.drawDecks[1].AddCard(lastCard, true);
+            lastCard.showing = true;
+            if (this.MoveAutoAs(lastCard) && this.drawDecks[0].cards.Count > 0)
             {
                 return this.DrawCards();
             }
@@ -795,30 +765,30 @@ public class Klondike : AbstractRule
 
     protected override List<HintScript> testHint(AbstractDeck _d, bool testBehind, int n = 1)
     {
-        List<HintScript> list = base.testHint(_d, testBehind, n);
-        List<HintScript> list2 = new List<HintScript>();
-        foreach (HintScript hintScript in list)
+        List<HintScript> hints = base.testHint(_d, testBehind, n);
+        List<HintScript> uselessHints = new List<HintScript>();
+        foreach (HintScript hintScript in hints)
         {
             if (hintScript.hintDeck.cards[0].cardValue == 12 && hintScript.startDeck.GetType().Equals(typeof(DeckGame)) && hintScript.startDeck.cards.Count == hintScript.hintDeck.cards.Count)
             {
-                list2.Add(hintScript);
+                uselessHints.Add(hintScript);
             }
             else
             {
-                int num = Mathf.FloorToInt(Mathf.Clamp((float)(hintScript.startDeck.cards.Count - hintScript.hintDeck.cards.Count - 1), 0f, (float)(hintScript.startDeck.cards.Count - 1)));
-                CardScript card = hintScript.startDeck.cards[num];
-                bool flag = this.IsValideMove(card, this.asDecks[0]) || this.IsValideMove(card, this.asDecks[1]) || this.IsValideMove(card, this.asDecks[2]) || this.IsValideMove(card, this.asDecks[3]);
-                if (hintScript.endDeck.GetLastCard() != null && card.cardValue == hintScript.endDeck.GetLastCard().cardValue && card.showing && !flag)
+                int below = Mathf.FloorToInt(Mathf.Clamp(hintScript.startDeck.cards.Count - hintScript.hintDeck.cards.Count - 1, 0f, hintScript.startDeck.cards.Count - 1));
+                CardScript card = hintScript.startDeck.cards[below];
+                bool toAs = this.IsValideMove(card, this.asDecks[0]) || this.IsValideMove(card, this.asDecks[1]) || this.IsValideMove(card, this.asDecks[2]) || this.IsValideMove(card, this.asDecks[3]);
+                if (hintScript.endDeck.GetLastCard() != null && card.cardValue == hintScript.endDeck.GetLastCard().cardValue && card.showing && !toAs)
                 {
-                    list2.Add(hintScript);
+                    uselessHints.Add(hintScript);
                 }
             }
         }
-        foreach (HintScript item in list2)
+        foreach (HintScript item in uselessHints)
         {
-            list.Remove(item);
+            hints.Remove(item);
         }
-        return list;
+        return hints;
     }
 
     public override void ResetDraw()
@@ -836,97 +806,91 @@ public class Klondike : AbstractRule
     protected override HintScript HintDraw()
     {
         CardScript lastCard = this.drawDecks[0].GetLastCard();
-        GameObject gameObject = new GameObject();
-        gameObject.name = "Hint deck";
-        gameObject.transform.SetParent(this.gameBoard);
-        gameObject.transform.position = this.drawDecks[0].transform.position;
-        gameObject.transform.localScale = Vector3.one;
-        DeckGame deckGame = gameObject.AddComponent<DeckGame>();
+        GameObject hintObject = new GameObject();
+        hintObject.name = "Hint deck";
+        hintObject.transform.SetParent(this.gameBoard);
+        hintObject.transform.position = this.drawDecks[0].transform.position;
+        hintObject.transform.localScale = Vector3.one;
+        DeckGame deckGame = hintObject.AddComponent<DeckGame>();
         deckGame.InitCards();
-        GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(Globals.Instance.cardPrefab);
-        CardScript component = gameObject2.GetComponent<CardScript>();
+        GameObject cardObject = Instantiate(Globals.Instance.cardPrefab);
+        CardScript hintCard = cardObject.GetComponent<CardScript>();
         if (lastCard == null)
         {
-            component.showing = false;
+            hintCard.showing = false;
         }
         else
         {
-            component.Set(lastCard);
+            hintCard.Set(lastCard);
         }
-        gameObject2.name = component.cardValue + " of " + component.cardColor;
-        deckGame.AddCard(component, false);
-        gameObject2.transform.localScale = Vector3.one;
-        HintScript hintScript = gameObject.AddComponent<HintScript>();
+        cardObject.name = hintCard.cardValue + " of " + hintCard.cardColor;
+        deckGame.AddCard(hintCard, false);
+        cardObject.transform.localScale = Vector3.one;
+        HintScript hintScript = hintObject.AddComponent<HintScript>();
         hintScript.SetMovingHint(this.drawDecks[0], this.drawDecks[1], deckGame, true);
         return hintScript;
     }
 
     public override void DisplayColorHint()
     {
-        List<string> list = new List<string>();
-        using (List<DeckGame>.Enumerator enumerator = this.gameDecks.GetEnumerator())
+        List<string> values = new List<string>();
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            while (enumerator.MoveNext())
+            values.Clear();
+            if (deckGame.cards.Count <= 0)
             {
-                DeckGame deckGame = enumerator.Current;
-                list.Clear();
-                if (deckGame.cards.Count <= 0)
+                for (int i = 12; i >= 0; i--)
                 {
-                    for (int i = 12; i >= 0; i--)
+                    switch (i)
                     {
-                        switch (i)
-                        {
-                            case 0:
-                                list.Add("A");
-                                continue;
-                            case 10:
-                                list.Add("J");
-                                continue;
-                            case 11:
-                                list.Add("Q");
-                                continue;
-                            case 12:
-                                list.Add("K");
-                                continue;
-                            default:
-                                list.Add((i + 1).ToString());
-                                continue;
-                        }
+                        case 0:
+                            values.Add("A");
+                            continue;
+                        case 10:
+                            values.Add("J");
+                            continue;
+                        case 11:
+                            values.Add("Q");
+                            continue;
+                        case 12:
+                            values.Add("K");
+                            continue;
+                        default:
+                            values.Add((i + 1).ToString());
+                            continue;
                     }
-                    Vector3 position = deckGame.transform.position;
-                    position.x = position.x;
-                    position.y = position.y - 0.22f;
-                    InGameUIHandler.Instance.CreateColorUI(position, list, CardScript.eColor.Heart, true);
                 }
-                else
+                Vector3 position = deckGame.transform.position;
+                position.y = position.y - 0.22f;
+                InGameUIHandler.Instance.CreateColorUI(position, values, CardScript.eColor.Heart, true);
+            }
+            else
+            {
+                CardScript lastCard = deckGame.GetLastCard();
+                for (int i = lastCard.cardValue - 1; i >= 0; i--)
                 {
-                    CardScript lastCard = deckGame.GetLastCard();
-                    for (int i = lastCard.cardValue - 1; i >= 0; i--)
+                    switch (i)
                     {
-                        switch (i)
-                        {
-                            case 0:
-                                list.Add("A");
-                                continue;
-                            case 10:
-                                list.Add("J");
-                                continue;
-                            case 11:
-                                list.Add("Q");
-                                continue;
-                            case 12:
-                                list.Add("K");
-                                continue;
-                            default:
-                                list.Add((i + 1).ToString());
-                                continue;
-                        }
+                        case 0:
+                            values.Add("A");
+                            continue;
+                        case 10:
+                            values.Add("J");
+                            continue;
+                        case 11:
+                            values.Add("Q");
+                            continue;
+                        case 12:
+                            values.Add("K");
+                            continue;
+                        default:
+                            values.Add((i + 1).ToString());
+                            continue;
                     }
-                    Vector3 position2 = lastCard.transform.position;
-                    position2.x = position2.x;
-                    position2.y = position2.y - 0.22f;
-                    InGameUIHandler.Instance.CreateColorUI(position2, list, lastCard.cardColor, true);
                 }
+                Vector3 position = lastCard.transform.position;
+                position.y = position.y - 0.22f;
+                InGameUIHandler.Instance.CreateColorUI(position, values, lastCard.cardColor, true);
             }
         }
     }
@@ -948,82 +912,71 @@ public class Klondike : AbstractRule
 
     public override void loadGame()
     {
-        List<CardScript> list = new List<CardScript>();
+        List<CardScript> cards = new List<CardScript>();
         foreach (DeckGame deckGame in this.gameDecks)
         {
-            foreach (CardScript item in deckGame.cards)
+            foreach (CardScript card in deckGame.cards)
             {
-                list.Add(item);
+                cards.Add(card);
             }
         }
         foreach (DeckDraw deckDraw in this.drawDecks)
         {
-            foreach (CardScript item2 in deckDraw.cards)
+            foreach (CardScript card in deckDraw.cards)
             {
-                list.Add(item2);
+                cards.Add(card);
             }
         }
-        foreach (DeckDraw deckDraw2 in this.drawDecks)
+        foreach (DeckDraw deckDraw in this.drawDecks)
         {
-            deckDraw2.cards.Clear();
+            deckDraw.cards.Clear();
         }
-        foreach (DeckGame deckGame2 in this.gameDecks)
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            deckGame2.cards.Clear();
+            deckGame.cards.Clear();
         }
-        Dictionary<int, List<CardScript>> dictionary = new Dictionary<int, List<CardScript>>();
+        Dictionary<int, List<CardScript>> cardsByDeck = new Dictionary<int, List<CardScript>>();
         for (int i = 0; i < 52; i++)
         {
-            if (dictionary.ContainsKey(Globals.Instance.cardStateDeck[i.ToString()]))
+            if (cardsByDeck.ContainsKey(Globals.Instance.cardStateDeck[i.ToString()]))
             {
-                dictionary[Globals.Instance.cardStateDeck[i.ToString()]].Add(list[i]);
+                cardsByDeck[Globals.Instance.cardStateDeck[i.ToString()]].Add(cards[i]);
             }
             else
             {
-                List<CardScript> list3 = new List<CardScript>();
-                list3.Add(list[i]);
-                dictionary.Add(Globals.Instance.cardStateDeck[i.ToString()], list3);
+                List<CardScript> deckCards = new List<CardScript>();
+                deckCards.Add(cards[i]);
+                cardsByDeck.Add(Globals.Instance.cardStateDeck[i.ToString()], deckCards);
             }
-            list[i].deck = this.GetDeckWithIndex(Globals.Instance.cardStateDeck[i.ToString()]);
-            list[i].cardColor = (CardScript.eColor)Globals.Instance.cardStateColor[i.ToString()];
-            list[i].cardValue = Globals.Instance.cardStateValue[i.ToString()];
-            list[i].showing = (Globals.Instance.cardStateShowing[i.ToString()] || false);
-            list[i].index = i;
-            list[i].name = string.Concat(new object[]
-            {
-                list[i].cardValue,
-                " of ",
-                list[i].cardColor,
-                " ",
-                Globals.Instance.cardStateIndexInDeck[i.ToString()]
-            });
+            cards[i].deck = this.GetDeckWithIndex(Globals.Instance.cardStateDeck[i.ToString()]);
+            cards[i].cardColor = (CardScript.eColor)Globals.Instance.cardStateColor[i.ToString()];
+            cards[i].cardValue = Globals.Instance.cardStateValue[i.ToString()];
+            cards[i].showing = Globals.Instance.cardStateShowing[i.ToString()];
+            cards[i].index = i;
+            cards[i].name = cards[i].cardValue + " of " + cards[i].cardColor + " " + Globals.Instance.cardStateIndexInDeck[i.ToString()];
         }
-        using (Dictionary<int, List<CardScript>>.Enumerator enumerator6 = dictionary.GetEnumerator())
+        foreach (KeyValuePair<int, List<CardScript>> kvp in cardsByDeck)
         {
-            while (enumerator6.MoveNext())
+            kvp.Value.Sort(delegate (CardScript x, CardScript y)
             {
-                KeyValuePair<int, List<CardScript>> kvp = enumerator6.Current;
-                kvp.Value.Sort(delegate (CardScript x, CardScript y)
-                {
-                    return Globals.Instance.cardStateIndexInDeck[x.index.ToString()].CompareTo(Globals.Instance.cardStateIndexInDeck[y.index.ToString()]);
-                });
-                foreach (CardScript cardScript in kvp.Value)
-                {
-                    cardScript.deck.AddCard(cardScript, false);
-                }
+                return Globals.Instance.cardStateIndexInDeck[x.index.ToString()].CompareTo(Globals.Instance.cardStateIndexInDeck[y.index.ToString()]);
+            });
+            foreach (CardScript cardScript in kvp.Value)
+            {
+                cardScript.deck.AddCard(cardScript, false);
             }
         }
         if (Globals.Instance.alternativeRule.val)
         {
-            int num = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
-            for (int j = 0; j < num; j++)
+            int fanned = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
+            for (int j = 0; j < fanned; j++)
             {
                 if (this.drawDecks[1].cards.Count - (j + 1) == 0)
                 {
                     break;
                 }
                 Vector3 localPosition = Vector3.zero;
-                localPosition.x = (float)(num - j) * 20f;
+                localPosition.x = (fanned - j) * 20f;
                 localPosition.z = this.drawDecks[1].CalculPosition(this.drawDecks[1].cards.Count - (j + 1), -20f).z;
                 this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (j + 1)].transform.localPosition = localPosition;
                 this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (j + 1)].StartLerp(localPosition, false);
@@ -1034,97 +987,86 @@ public class Klondike : AbstractRule
     public override GameState loadOriginalState()
     {
         Debug.Log("loadOriginalState");
-        List<CardScript> list = new List<CardScript>();
+        List<CardScript> cards = new List<CardScript>();
         foreach (DeckGame deckGame in this.gameDecks)
         {
-            foreach (CardScript item in deckGame.cards)
+            foreach (CardScript card in deckGame.cards)
             {
-                list.Add(item);
+                cards.Add(card);
             }
         }
         foreach (DeckDraw deckDraw in this.drawDecks)
         {
-            foreach (CardScript item2 in deckDraw.cards)
+            foreach (CardScript card in deckDraw.cards)
             {
-                list.Add(item2);
+                cards.Add(card);
             }
         }
         foreach (DeckAs deckAs in this.asDecks)
         {
-            foreach (CardScript item3 in deckAs.cards)
+            foreach (CardScript card in deckAs.cards)
             {
-                list.Add(item3);
+                cards.Add(card);
             }
         }
-        foreach (DeckDraw deckDraw2 in this.drawDecks)
+        foreach (DeckDraw deckDraw in this.drawDecks)
         {
-            deckDraw2.cards.Clear();
+            deckDraw.cards.Clear();
         }
-        foreach (DeckGame deckGame2 in this.gameDecks)
+        foreach (DeckGame deckGame in this.gameDecks)
         {
-            deckGame2.cards.Clear();
+            deckGame.cards.Clear();
         }
-        foreach (DeckAs deckAs2 in this.asDecks)
+        foreach (DeckAs deckAs in this.asDecks)
         {
-            deckAs2.cards.Clear();
+            deckAs.cards.Clear();
         }
-        Dictionary<int, List<CardScript>> dictionary = new Dictionary<int, List<CardScript>>();
+        Dictionary<int, List<CardScript>> cardsByDeck = new Dictionary<int, List<CardScript>>();
         for (int i = 0; i < 52; i++)
         {
-            if (dictionary.ContainsKey(Globals.Instance.cardInitialDeck[i.ToString()]))
+            if (cardsByDeck.ContainsKey(Globals.Instance.cardInitialDeck[i.ToString()]))
             {
-                dictionary[Globals.Instance.cardInitialDeck[i.ToString()]].Add(list[i]);
+                cardsByDeck[Globals.Instance.cardInitialDeck[i.ToString()]].Add(cards[i]);
             }
             else
             {
-                List<CardScript> list3 = new List<CardScript>();
-                list3.Add(list[i]);
-                dictionary.Add(Globals.Instance.cardInitialDeck[i.ToString()], list3);
+                List<CardScript> deckCards = new List<CardScript>();
+                deckCards.Add(cards[i]);
+                cardsByDeck.Add(Globals.Instance.cardInitialDeck[i.ToString()], deckCards);
             }
-            list[i].deck = this.GetDeckWithIndex(Globals.Instance.cardInitialDeck[i.ToString()]);
-            list[i].cardColor = (CardScript.eColor)Globals.Instance.cardInitialColor[i.ToString()];
-            list[i].cardValue = Globals.Instance.cardInitialValue[i.ToString()];
-            list[i].showing = (Globals.Instance.cardInitialShowing[i.ToString()] || false);
-            list[i].index = i;
-            list[i].name = string.Concat(new object[]
-            {
-                list[i].cardValue,
-                " of ",
-                list[i].cardColor,
-                " ",
-                Globals.Instance.cardInitialIndexInDeck[i.ToString()]
-            });
+            cards[i].deck = this.GetDeckWithIndex(Globals.Instance.cardInitialDeck[i.ToString()]);
+            cards[i].cardColor = (CardScript.eColor)Globals.Instance.cardInitialColor[i.ToString()];
+            cards[i].cardValue = Globals.Instance.cardInitialValue[i.ToString()];
+            cards[i].showing = Globals.Instance.cardInitialShowing[i.ToString()];
+            cards[i].index = i;
+            cards[i].name = cards[i].cardValue + " of " + cards[i].cardColor + " " + Globals.Instance.cardInitialIndexInDeck[i.ToString()];
         }
-        using (Dictionary<int, List<CardScript>>.Enumerator enumerator9 = dictionary.GetEnumerator())
+        foreach (KeyValuePair<int, List<CardScript>> kvp in cardsByDeck)
         {
-            while (enumerator9.MoveNext())
+            kvp.Value.Sort(delegate (CardScript x, CardScript y)
             {
-                KeyValuePair<int, List<CardScript>> kvp = enumerator9.Current;
-                kvp.Value.Sort(delegate (CardScript x, CardScript y)
+                return Globals.Instance.cardInitialIndexInDeck[x.index.ToString()].CompareTo(Globals.Instance.cardInitialIndexInDeck[y.index.ToString()]);
+            });
+            foreach (CardScript cardScript in kvp.Value)
+            {
+                cardScript.deck.AddCard(cardScript, false);
+                if (cardScript.deck.GetType().Equals(typeof(DeckAs)))
                 {
-                    return Globals.Instance.cardInitialIndexInDeck[x.index.ToString()].CompareTo(Globals.Instance.cardInitialIndexInDeck[y.index.ToString()]);
-                });
-                foreach (CardScript cardScript in kvp.Value)
-                {
-                    cardScript.deck.AddCard(cardScript, false);
-                    if (cardScript.deck.GetType().Equals(typeof(DeckAs)))
-                    {
-                        cardScript.depth = cardScript.deck.GetIndexOfCard(cardScript) + 13 * this.asDecks.IndexOf((DeckAs)cardScript.deck);
-                    }
+                    cardScript.depth = cardScript.deck.GetIndexOfCard(cardScript) + 13 * this.asDecks.IndexOf((DeckAs)cardScript.deck);
                 }
             }
         }
         if (Globals.Instance.alternativeRule.val)
         {
-            int num = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
-            for (int j = 0; j < num; j++)
+            int fanned = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
+            for (int j = 0; j < fanned; j++)
             {
                 if (this.drawDecks[1].cards.Count - (j + 1) == 0)
                 {
                     break;
                 }
                 Vector3 localPosition = Vector3.zero;
-                localPosition.x = (float)(num - j) * 20f;
+                localPosition.x = (fanned - j) * 20f;
                 localPosition.z = this.drawDecks[1].CalculPosition(this.drawDecks[1].cards.Count - (j + 1), -20f).z;
                 this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (j + 1)].transform.localPosition = localPosition;
                 this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (j + 1)].StartLerp(localPosition, false);
@@ -1141,15 +1083,15 @@ public class Klondike : AbstractRule
             return;
         }
         this.ReorderCard();
-        int num = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
-        for (int i = 0; i < num; i++)
+        int fanned = (this.drawDecks[1].cards.Count > 2) ? 2 : this.drawDecks[1].cards.Count;
+        for (int i = 0; i < fanned; i++)
         {
             if (this.drawDecks[1].cards.Count - (i + 1) == 0)
             {
                 break;
             }
             Vector3 newTargetLocalPos = Vector3.zero;
-            newTargetLocalPos.x = (float)(num - i) * 20f;
+            newTargetLocalPos.x = (fanned - i) * 20f;
             newTargetLocalPos.z = this.drawDecks[1].CalculPosition(this.drawDecks[1].cards.Count - (i + 1), -20f).z;
             this.drawDecks[1].cards[this.drawDecks[1].cards.Count - (i + 1)].StartLerp(newTargetLocalPos, true);
         }
