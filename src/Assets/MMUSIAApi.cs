@@ -131,7 +131,7 @@ public class mmusia : MonoBehaviour {
 	
 	public void loadUIRoot()
 	{
-		uirootMmusia = Instantiate(uiRootPrefab) as UIRootMMUSIABase;
+		uirootMmusia = Instantiate(uiRootPrefab);
 		DontDestroyOnLoad (uirootMmusia);
 		uirootMmusia.name = "UIRootMMUSIABase";
 	}
@@ -313,8 +313,7 @@ public class mmusia : MonoBehaviour {
 			{
 				if ( System.IO.File.Exists(Application.persistentDataPath+"/mmusiajsoncache") )
 				{
-					string bodyText = null;
-					bodyText = System.IO.File.ReadAllText(Application.persistentDataPath+"/mmusiajsoncache");
+					string bodyText = System.IO.File.ReadAllText(Application.persistentDataPath+"/mmusiajsoncache");
 					// fallback
 					if (bodyText == null) bodyText = www.text;
 					Dictionary<string,object> dict = MagmaJson.Deserialize(bodyText) as Dictionary<string,object>;
@@ -540,7 +539,6 @@ public class mmusia : MonoBehaviour {
 		promoInfo.iconUrl = api.promo[id].promoIconUrl;
 
 		promo_pName = api.promo[id].promoPName;
-		promo_pName += string.Empty;
 		promo_id = api.promo[id].promoId;
 		promo_url = api.promo[id].promoUrl;
 

@@ -45,7 +45,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 		
-		MMUSIAMoreGamesBase mkip = (Instantiate(this.MMUSIAMoreGames) as GameObject).GetComponent<MMUSIAMoreGamesBase>();
+		MMUSIAMoreGamesBase mkip = Instantiate(this.MMUSIAMoreGames).GetComponent<MMUSIAMoreGamesBase>();
 		mkip.transform.SetParent(Panel);
 		mkip.name = "MMUSIAMoreGames";
 
@@ -56,7 +56,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		Vector3 np = Vector3.zero;
 		foreach ( ItemMoreGames im in mmusia.Instance.api.moregames ) 
 		{
-			GameObject go = (Instantiate(this.moreGamesPrefab) as GameObject);
+			GameObject go = Instantiate(this.moreGamesPrefab);
 			go.transform.SetParent(mkip.PanelItems);
 			go.transform.localPosition = np;
 
@@ -78,7 +78,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 
-		MMUSIANewsBase mkip = (Instantiate(this.MMUSIANews) as GameObject).GetComponent<MMUSIANewsBase>();
+		MMUSIANewsBase mkip = Instantiate(this.MMUSIANews).GetComponent<MMUSIANewsBase>();
 		mkip.transform.SetParent(Panel);
 		mkip.name = "MMUSIANews";
 
@@ -89,7 +89,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		Vector3 np = Vector3.zero;
 		foreach ( ItemNews i in mmusia.Instance.api.news ) 
 		{
-			GameObject go = (Instantiate(this.newsPrefab) as GameObject);
+			GameObject go = Instantiate(this.newsPrefab);
 			go.transform.SetParent(mkip.PanelItems);
 			go.transform.localPosition = np;
 
@@ -112,7 +112,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 
-		MMUSIAPromoDialogBase mkip = (Instantiate(this.MMUSIAPromoDialog) as GameObject).GetComponent<MMUSIAPromoDialogBase>();
+		MMUSIAPromoDialogBase mkip = Instantiate(this.MMUSIAPromoDialog).GetComponent<MMUSIAPromoDialogBase>();
 		mkip.transform.SetParent(Panel);
 		mkip.name = "MMUSIAPromoDialog";
 

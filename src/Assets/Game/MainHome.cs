@@ -516,9 +516,7 @@ public class MainHome : MonoBehaviour {
 		if(!CanSwitch())
 			return;
 		
-		string sourceStr = string.Empty;
-		
-		sourceStr = PluginScript.Instance.getPName();
+		string sourceStr = PluginScript.Instance.getPName();
 		
 		string url = "http://m.gamestudio.example/redir.aspx?quid=nl&os=Android&source=" + sourceStr.Substring(sourceStr.LastIndexOf(".") + 1);
 		

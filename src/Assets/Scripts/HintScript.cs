@@ -73,7 +73,7 @@ public class HintScript : MonoBehaviour
         {
             if (emptyDeck)
             {
-                GameObject g = (GameObject)Instantiate(Globals.Instance.haloPrefab);
+                GameObject g = Instantiate(Globals.Instance.haloPrefab);
                 g.transform.parent = startDeck.transform;
                 g.transform.localScale = new Vector3(29.7675f, 29.7675f, 29.7675f);
                 g.transform.localPosition = Vector3.zero;
@@ -84,7 +84,7 @@ public class HintScript : MonoBehaviour
                 GameObject g;
                 foreach (CardScript c in cards)
                 {
-                    g = (GameObject)Instantiate(Globals.Instance.haloPrefab);
+                    g = Instantiate(Globals.Instance.haloPrefab);
                     g.transform.parent = c.transform;
                     g.transform.localScale = new Vector3(29.7675f, 29.7675f, 29.7675f);
                     g.transform.localPosition = Vector3.zero;

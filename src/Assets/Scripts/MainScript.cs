@@ -102,7 +102,7 @@ public class MainScript : MonoBehaviour
 
 	public IEnumerator WaitForUIToLoad(){
 		yield return Application.LoadLevelAdditiveAsync("UIGame");
-        EventSystem[] lEventSystems = FindObjectsOfType<EventSystem>() as EventSystem[];
+        EventSystem[] lEventSystems = FindObjectsOfType<EventSystem>();
         if (lEventSystems.Length == 0 )
         {
             InGameUIHandler.Instance.UIEventSystem.SetActive(true);
@@ -205,7 +205,7 @@ public class MainScript : MonoBehaviour
 
     void destroyHints()
     {
-        HintScript[] lHints = FindObjectsOfType<HintScript>() as HintScript[];
+        HintScript[] lHints = FindObjectsOfType<HintScript>();
         foreach (HintScript lHint in lHints)
         {
             DestroyImmediate(lHint.gameObject);
@@ -975,7 +975,7 @@ public class MainScript : MonoBehaviour
                 }
             }
 
-            HintScript[] hs = FindObjectsOfType<HintScript>() as HintScript[];
+            HintScript[] hs = FindObjectsOfType<HintScript>();
             for (int i = hs.Length - 1; i >= 0; i--)
             {
                 if (hs[i] != null)
@@ -1155,7 +1155,7 @@ public class MainScript : MonoBehaviour
 
             time = new System.DateTime(year, month, day);
             int day2 = System.DateTime.DaysInMonth(time.Year, time.Month);
-            int newD = (int)(time.Year * 10000 + time.Month * 100);
+            int newD = time.Year * 10000 + time.Month * 100;
             bool td = true;
             int t;
 

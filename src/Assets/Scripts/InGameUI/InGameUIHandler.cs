@@ -404,7 +404,7 @@ public class InGameUIHandler : MonoBehaviour
 	#region Create and Destroy Color UI
 	public void CreateColorUI(Vector3 pos, List<string> hints, CardScript.eColor startingColor = CardScript.eColor.Heart, bool altColor = false)
 	{
-		GameObject hint = Instantiate (HintColorPref)as GameObject;
+		GameObject hint = Instantiate (HintColorPref);
 		hint.transform.SetParent (transform);
 		hint.transform.position = pos;
 		hint.transform.localScale = Vector3.one;
@@ -425,7 +425,7 @@ public class InGameUIHandler : MonoBehaviour
 		}
 		foreach (string s in hints) 
 		{
-			temp = Instantiate (hintTextPref)as GameObject;
+			temp = Instantiate (hintTextPref);
 			temp.transform.SetParent (hint.transform);
 			Text temp_Text = temp.GetComponentInChildren<Text> ();
 
@@ -471,7 +471,7 @@ public class InGameUIHandler : MonoBehaviour
 	public void CreateColorUI(GameObject prefab, Vector2 amin, Vector2 amax)
 	{
 		hintColorUIs.Clear ();
-		GameObject pref = Instantiate (prefab)as GameObject;
+		GameObject pref = Instantiate (prefab);
 		RectTransform pref_rt = pref.GetComponent<RectTransform> ();
 		pref_rt.SetParent (transform);
 		pref_rt.localScale = Vector3.one;
@@ -504,11 +504,11 @@ public class InGameUIHandler : MonoBehaviour
 	{
 		if (_timer > 30) 
 		{
-			scoreText.GetComponent<TextIncrementAnim> ().StartAnim (Mathf.CeilToInt (700000.0f / (float)_timer));
+			scoreText.GetComponent<TextIncrementAnim> ().StartAnim (Mathf.CeilToInt (700000.0f / _timer));
 		}
 
 
-		int tempScore = _score + Mathf.CeilToInt (700000.0f / (float)_timer);
+		int tempScore = _score + Mathf.CeilToInt (700000.0f / _timer);
 
 		//Update global best score
 		if (Globals.Instance.globalBestScore.val < tempScore || Globals.Instance.globalBestScore.val == 0) {

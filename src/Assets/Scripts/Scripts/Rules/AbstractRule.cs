@@ -96,7 +96,7 @@ public abstract class AbstractRule : MonoBehaviour
                 }
             case CanvasScaler.ScreenMatchMode.MatchWidthOrHeight:
                 {
-                    return ((f * ((float)(1f - cs.matchWidthOrHeight))) + (f2 * ((float)cs.matchWidthOrHeight)));
+                    return ((f * (1f - cs.matchWidthOrHeight)) + (f2 * cs.matchWidthOrHeight));
                 }
         }
         return 1f;
