@@ -18,7 +18,7 @@ public class CardStyleSetter : MonoBehaviour
         foreach (SpriteRenderer sr in icnColor)
         {
             sr.sprite = sp_colors[(int)color];
-            if ((int)color == 0 || color == CardScript.eColor.Diamond)
+            if (color == CardScript.eColor.Heart || color == CardScript.eColor.Diamond)
             {
                 sr.color = Color.red;
             }
@@ -30,7 +30,7 @@ public class CardStyleSetter : MonoBehaviour
         foreach (SpriteRenderer sr in icnValues)
         {
             sr.sprite = sp_values[value];
-            if ((int)color == 0 || color == CardScript.eColor.Diamond)
+            if (color == CardScript.eColor.Heart || color == CardScript.eColor.Diamond)
             {
                 sr.color = Color.red;
             }
@@ -48,7 +48,7 @@ public class CardStyleSetter : MonoBehaviour
         else
         {
             icnFigure.sprite = sp_colors[(int)color];
-            if ((int)color == 0 || color == CardScript.eColor.Diamond)
+            if (color == CardScript.eColor.Heart || color == CardScript.eColor.Diamond)
             {
                 icnFigure.color = Color.red;
             }
@@ -92,8 +92,8 @@ public class CardStyleSetter : MonoBehaviour
             icnFigure.color = new Color(icnFigure.color.r, icnFigure.color.g, icnFigure.color.b, 1 - f);
         }
 
-        _f = f;
-        _v = v;
+        _fade = f;
+        _cardValue = v;
     }
 
     public void ApplyFade2(float f, int v)
@@ -114,12 +114,12 @@ public class CardStyleSetter : MonoBehaviour
         {
             icnFigure.color = new Color(icnFigure.color.r, icnFigure.color.g, icnFigure.color.b, f);
         }
-        _f = 1 - f;
-        _v = v;
+        _fade = 1 - f;
+        _cardValue = v;
     }
 
-    private float _f;
-    private int _v;
+    private float _fade;
+    private int _cardValue;
 
     private bool isFading;
     private float startFade;
@@ -132,12 +132,12 @@ public class CardStyleSetter : MonoBehaviour
         startFade = 0;
         if (to == -1)
         {
-            fadeTo = _f;
+            fadeTo = _fade;
             fadeFrom = 0;
         }
         else
         {
-            fadeFrom = _f;
+            fadeFrom = _fade;
             fadeTo = to;
         }
 
@@ -148,7 +148,7 @@ public class CardStyleSetter : MonoBehaviour
         if (isFading)
         {
             startFade += Time.deltaTime * 2;
-            ApplyFade2(1 - (fadeFrom + (fadeTo - fadeFrom) * startFade), _v);
+            ApplyFade2(1 - (fadeFrom + (fadeTo - fadeFrom) * startFade), _cardValue);
             if (startFade >= 1)
             {
                 isFading = false;
