@@ -128,6 +128,6 @@ public class GameRulesTests
 		Assert.False(Ui.newRecord.enabled);
 		Assert.Equal("SCORE: " + (10 + Mathf.CeilToInt(700000f / Ui._timer)), Ui.winScore.text);
 		Assert.Equal(new[] { 2, 2, 2, t1, t1, (t1 + t2) / 2, 11, 11, best }, new[] { G.wonGames[1], G.wonGames3D.val,
-			G.gameInARow.val, G.bestTimes[1], G.bestTime3D.val, G.averageTime[1], G.minMoves[1], G.maxMoves[1], G.bestScore[1] });
+			G.gameInARow.val, G.bestTimes[1], G.bestTime3D.val, G.averageTime[1], G.minMoves[1], G.averageMoves[1], G.bestScore[1] });
 	}
 }

@@ -76,7 +76,7 @@ public class HomeRulesTests
 		g.wonGames[1] = 2;
 		g.bestTimes[1] = 65;
 		g.averageTime[1] = 125;
-		g.maxMoves[1] = 90;
+		g.averageMoves[1] = 90;
 		g.wonGames3D.val = 2;
 		Host.Do("click Settings", "wait 2", "click btn_stats", "wait 2");
 		StatisticScript st = Find<StatisticScript>();

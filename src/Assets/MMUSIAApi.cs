@@ -348,43 +348,43 @@ public class mmusia : MonoBehaviour {
 		api.news = new List<ItemNews>();
 		api.moregames = new List<ItemMoreGames>();
 		api.promo = new List<Promo>();
-		List<object> tmp = js["news"] as List<object>;
-		for ( int i = 0; i < tmp.Count; i++ )
+		List<object> newsList = js["news"] as List<object>;
+		for ( int i = 0; i < newsList.Count; i++ )
 		{
 			try
 			{
-				Dictionary<String,object> dict = tmp[i] as Dictionary<String,object>;
-				ItemNews MKI = new ItemNews();
-				MKI.NewsID = int.Parse(dict["NewsID"].ToString());
-				MKI.NewsLanguage = dict["NewsLanguage"].ToString();
-				MKI.NewsTitle = dict["NewsTitle"].ToString();
-				MKI.NewsDesc = dict["NewsDesc"].ToString();
-				MKI.NewsDate = DateTime.Parse(dict["NewsDate"].ToString());
-				MKI.NewsUrlLink = dict["NewsUrlLink"].ToString();
-				MKI.NewsUrlMarket = dict["NewsUrlMarket"].ToString();
+				Dictionary<String,object> dict = newsList[i] as Dictionary<String,object>;
+				ItemNews item = new ItemNews();
+				item.NewsID = int.Parse(dict["NewsID"].ToString());
+				item.NewsLanguage = dict["NewsLanguage"].ToString();
+				item.NewsTitle = dict["NewsTitle"].ToString();
+				item.NewsDesc = dict["NewsDesc"].ToString();
+				item.NewsDate = DateTime.Parse(dict["NewsDate"].ToString());
+				item.NewsUrlLink = dict["NewsUrlLink"].ToString();
+				item.NewsUrlMarket = dict["NewsUrlMarket"].ToString();
 
-				if ( MKI.NewsUrlMarket.Contains("?") ) MKI.NewsUrlMarket += "&-"+RefererComplement; else MKI.NewsUrlMarket += "?-"+RefererComplement;
+				if ( item.NewsUrlMarket.Contains("?") ) item.NewsUrlMarket += "&-"+RefererComplement; else item.NewsUrlMarket += "?-"+RefererComplement;
 
-				MKI.imgUrl = dict["NewsImgUrl"].ToString() ;
-				api.news.Add(MKI);
+				item.imgUrl = dict["NewsImgUrl"].ToString() ;
+				api.news.Add(item);
 			} catch ( Exception e ) { Debug.LogException(e); }
 		}
 		
 		
-		List<object> tmp2 = js["moregames"] as List<object>;
-		for ( int i = 0; i < tmp2.Count; i++ )
+		List<object> moreGamesList = js["moregames"] as List<object>;
+		for ( int i = 0; i < moreGamesList.Count; i++ )
 		{
 			try
 			{
-				Dictionary<String,object> dict = tmp2[i] as Dictionary<String,object>;
+				Dictionary<String,object> dict = moreGamesList[i] as Dictionary<String,object>;
 				
-				ItemMoreGames MKI = new ItemMoreGames();
-				MKI.title = dict["title"].ToString();
-				MKI.urlImg = dict["urlImg"].ToString() ;
-				MKI.urlMarket = dict["urlMarket"].ToString();
-				MKI.pname = dict["pname"].ToString();
-				MKI.free = int.Parse(dict["free"].ToString());
-				api.moregames.Add(MKI);
+				ItemMoreGames item = new ItemMoreGames();
+				item.title = dict["title"].ToString();
+				item.urlImg = dict["urlImg"].ToString() ;
+				item.urlMarket = dict["urlMarket"].ToString();
+				item.pname = dict["pname"].ToString();
+				item.free = int.Parse(dict["free"].ToString());
+				api.moregames.Add(item);
 			} catch ( Exception e ) { Debug.LogException(e); }
 		}
 		

@@ -45,11 +45,11 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 		
-		MMUSIAMoreGamesBase mkip = Instantiate(this.MMUSIAMoreGames).GetComponent<MMUSIAMoreGamesBase>();
-		mkip.transform.SetParent(Panel);
-		mkip.name = "MMUSIAMoreGames";
+		MMUSIAMoreGamesBase moreGames = Instantiate(this.MMUSIAMoreGames).GetComponent<MMUSIAMoreGamesBase>();
+		moreGames.transform.SetParent(Panel);
+		moreGames.name = "MMUSIAMoreGames";
 
-		if ( mmusia.Instance.api.moregames.Count > 0 ) Destroy(mkip.LoadingObj);
+		if ( mmusia.Instance.api.moregames.Count > 0 ) Destroy(moreGames.LoadingObj);
 
 		this.ScreenWidthStr = string.Empty;
 
@@ -57,7 +57,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		foreach ( ItemMoreGames im in mmusia.Instance.api.moregames ) 
 		{
 			GameObject go = Instantiate(this.moreGamesPrefab);
-			go.transform.SetParent(mkip.PanelItems);
+			go.transform.SetParent(moreGames.PanelItems);
 			go.transform.localPosition = np;
 
 			MMUSIAMoreGameItem ns = (go.GetComponent<MMUSIAMoreGameItem>());
@@ -78,11 +78,11 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 
-		MMUSIANewsBase mkip = Instantiate(this.MMUSIANews).GetComponent<MMUSIANewsBase>();
-		mkip.transform.SetParent(Panel);
-		mkip.name = "MMUSIANews";
+		MMUSIANewsBase news = Instantiate(this.MMUSIANews).GetComponent<MMUSIANewsBase>();
+		news.transform.SetParent(Panel);
+		news.name = "MMUSIANews";
 
-		if ( mmusia.Instance.api.news.Count > 0 ) Destroy(mkip.LoadingObj);
+		if ( mmusia.Instance.api.news.Count > 0 ) Destroy(news.LoadingObj);
 
 		this.ScreenWidthStr = string.Empty;
 
@@ -90,7 +90,7 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		foreach ( ItemNews i in mmusia.Instance.api.news ) 
 		{
 			GameObject go = Instantiate(this.newsPrefab);
-			go.transform.SetParent(mkip.PanelItems);
+			go.transform.SetParent(news.PanelItems);
 			go.transform.localPosition = np;
 
 			MMUSIANewsItem ns = (go.GetComponent<MMUSIANewsItem>());
@@ -112,13 +112,13 @@ public class UIRootMMUSIABase : MonoBehaviour {
 		this.clean();
 		this.checkUIRoot();
 
-		MMUSIAPromoDialogBase mkip = Instantiate(this.MMUSIAPromoDialog).GetComponent<MMUSIAPromoDialogBase>();
-		mkip.transform.SetParent(Panel);
-		mkip.name = "MMUSIAPromoDialog";
+		MMUSIAPromoDialogBase dialog = Instantiate(this.MMUSIAPromoDialog).GetComponent<MMUSIAPromoDialogBase>();
+		dialog.transform.SetParent(Panel);
+		dialog.name = "MMUSIAPromoDialog";
 
 		this.ScreenWidthStr = string.Empty;
-		mkip.setDialogDisplay();
-		mkip.PanelUI = this.Panel;
+		dialog.setDialogDisplay();
+		dialog.PanelUI = this.Panel;
 		mmusia.Instance.broadcastOpenList();
 	}
 

@@ -400,17 +400,17 @@ public class CardScript : MonoBehaviour
     public List<CardScript> getColl()
     {
         CardScript[] allCards = FindObjectsOfType<CardScript>();
-        List<CardScript> coolCards = new List<CardScript>();
+        List<CardScript> collidingCards = new List<CardScript>();
         foreach (var c in allCards)
         {
             if (c == this)
                 continue;
             if (c._coll.bounds.Intersects(_coll.bounds))
             {
-                coolCards.Add(c);
+                collidingCards.Add(c);
             }
         }
 
-        return coolCards;
+        return collidingCards;
     }
 }

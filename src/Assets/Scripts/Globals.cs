@@ -90,7 +90,7 @@ public class Globals : MonoBehaviour {
 	public SavedIntTable bestTimes = new SavedIntTable("bestTimes");
 	public SavedIntTable averageTime = new SavedIntTable("averageTime");
 	public SavedIntTable minMoves = new SavedIntTable("minMoves");
-	public SavedIntTable maxMoves = new SavedIntTable("maxMoves");
+	public SavedIntTable averageMoves = new SavedIntTable("maxMoves");
 	public SavedIntTable bestScore = new SavedIntTable("bestScore");
 	#endregion
 

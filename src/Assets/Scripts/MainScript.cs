@@ -1110,7 +1110,7 @@ public class MainScript : MonoBehaviour
 		}
 
 		Globals.Instance.averageTime[index] = Mathf.FloorToInt((Globals.Instance.averageTime[index] * (Globals.Instance.wonGames[index]-1) + timer) / Globals.Instance.wonGames[index]);
-		Globals.Instance.maxMoves[index] = Mathf.FloorToInt((Globals.Instance.maxMoves[index] * (Globals.Instance.wonGames[index]-1) + moves) / Globals.Instance.wonGames[index]);
+		Globals.Instance.averageMoves[index] = Mathf.FloorToInt((Globals.Instance.averageMoves[index] * (Globals.Instance.wonGames[index]-1) + moves) / Globals.Instance.wonGames[index]);
 
         if (Globals.Instance.alternativeRule.val)
         {
@@ -1118,7 +1118,7 @@ public class MainScript : MonoBehaviour
             Globals.Instance.bestTime3D.val = Globals.Instance.bestTimes[1];
             Globals.Instance.minMoves3D.val = Globals.Instance.minMoves[1];
             Globals.Instance.averageTime3D.val = Globals.Instance.averageTime[1];
-            Globals.Instance.avgMoves3D.val = Globals.Instance.maxMoves[1];
+            Globals.Instance.avgMoves3D.val = Globals.Instance.averageMoves[1];
         }
         else
         {
@@ -1126,7 +1126,7 @@ public class MainScript : MonoBehaviour
             Globals.Instance.bestTime1D.val = Globals.Instance.bestTimes[0];
             Globals.Instance.minMoves1D.val = Globals.Instance.minMoves[0];
             Globals.Instance.averageTime1D.val = Globals.Instance.averageTime[0];
-            Globals.Instance.avgMoves1D.val = Globals.Instance.maxMoves[0];
+            Globals.Instance.avgMoves1D.val = Globals.Instance.averageMoves[0];
         }
 
         if (win && Globals.Instance.isDailyChallenge)

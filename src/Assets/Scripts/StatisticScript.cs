@@ -34,7 +34,7 @@ public class StatisticScript : MonoBehaviour
             averageTimeLabels[i].text = FormatSeconds(Mathf.Max(0, Globals.Instance.averageTime[i]));
 
             minimumMovesLabels[i].text = Mathf.Max(0, Globals.Instance.minMoves[i]).ToString();
-            averageMovesLabels[i].text = Mathf.Max(0, Globals.Instance.maxMoves[i]).ToString();
+            averageMovesLabels[i].text = Mathf.Max(0, Globals.Instance.averageMoves[i]).ToString();
 
             bestScoreLabels[i].text = Mathf.Max(0, Globals.Instance.bestScore[i]).ToString();
         }
@@ -73,7 +73,7 @@ public class StatisticScript : MonoBehaviour
             Globals.Instance.bestTimes[i] = 0;
             Globals.Instance.averageTime[i] = 0;
             Globals.Instance.minMoves[i] = 0;
-            Globals.Instance.maxMoves[i] = 0;
+            Globals.Instance.averageMoves[i] = 0;
             Globals.Instance.bestScore[i] = 0;
         }
 

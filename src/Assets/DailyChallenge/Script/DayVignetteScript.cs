@@ -7,7 +7,7 @@ public class DayVignetteScript : MonoBehaviour {
 	public Text		txtDate;
 	public GameObject	done_ruban;
 	public Button		_btn;
-	int				_v;
+	int				_day;
 
 	public Image	cadre;
 	public Image	cadenas;
@@ -51,8 +51,8 @@ public class DayVignetteScript : MonoBehaviour {
 		_btn.gameObject.SetActive (true);
 		txtDate.text = string.Format ("{0:m}", dt);
 
-		_v = dt.Day + dt.Month * 100 + dt.Year * 10000;
-		done_ruban.SetActive (Globals.Instance.dailyTables [_v.ToString ()] && inter);
+		_day = dt.Day + dt.Month * 100 + dt.Year * 10000;
+		done_ruban.SetActive (Globals.Instance.dailyTables [_day.ToString ()] && inter);
 		_btn.interactable = inter;
 
 		_dt = dt;
@@ -143,6 +143,6 @@ public class DayVignetteScript : MonoBehaviour {
 	}
 
 	public void		Launch() {
-		FindObjectOfType<MainHome>().LoadDailyChallenge(_v);
+		FindObjectOfType<MainHome>().LoadDailyChallenge(_day);
 	}
 }

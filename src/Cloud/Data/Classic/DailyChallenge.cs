@@ -21,8 +21,8 @@ public class DailyChallenge : DataBehaviour {
 		string s = mydatastr;
 		int size = s.Length;
 		byte[] sizedata = BitConverter.GetBytes(size);
-		foreach (byte caus in sizedata)
-			data[start++] = caus;
+		foreach (byte sizeByte in sizedata)
+			data[start++] = sizeByte;
 		for (int i = 0 ; i < size ; ++i)
 			data[start++] = (byte)s[i];
 	}
@@ -37,7 +37,7 @@ public class DailyChallenge : DataBehaviour {
 		Globals.Instance.dailyWon.addOnChange(onchange);
 	}
 
-	public override void sync (byte[] data, int start, int foo,
+	public override void sync (byte[] data, int start, int length,
 	                           DataVersion exVersion)
 	{
 		if (data == null || start < 0 || start > data.Length - 4)

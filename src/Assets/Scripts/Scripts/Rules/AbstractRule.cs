@@ -18,7 +18,7 @@ public abstract class AbstractRule : MonoBehaviour
 	[HideInInspector]public List<DeckStocking> stockDecks = null;
 	[HideInInspector]public DeckDraw mainDraw = null;
 
-	protected bool _s = false;
+	protected bool _started = false;
 
 	public bool movingAuto = false; //is auto moving
 	public bool dragging = false;   //is dragging cards
@@ -33,10 +33,10 @@ public abstract class AbstractRule : MonoBehaviour
 
 	public bool started
 	{
-		get { return _s; }
+		get { return _started; }
 		set { 
-			_s = value; 
-			if(_s)
+			_started = value; 
+			if(_started)
 			{
 				foreach(DeckAs _d in asDecks)
 					_d.RecalculatePos(true);
