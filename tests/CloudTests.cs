@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The cloud sync of the daily challenge's wins (C1): DailyChallenge, on the Home scene's Globals, as the cloud library drives it.
+// The cloud sync of the daily challenge's wins: DailyChallenge, on the Home scene's Globals, as the cloud library drives it.
 public class CloudTests
 {
 	static Globals G { get { return Globals.Instance; } }
@@ -31,7 +31,7 @@ public class CloudTests
 	static string[] Keys() { return Enumerable.Range(0, G.dailyWon.val).Select(i => G.dailyKeys[i]).ToArray(); }
 
 	[Fact]
-	public void C1_DailyWins_SyncedBetweenTwoDevices()
+	public void DailyWins_SyncedBetweenTwoDevices()
 	{
 		string a = Host.Start();
 		Won(20260101);

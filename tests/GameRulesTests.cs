@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The rules the game's jobs rest on, through Klondike, MainScript and InGameUIHandler on boards continued from home.
+// The rules the game rests on, through Klondike, MainScript and InGameUIHandler on boards continued from home.
 public class GameRulesTests
 {
 	static Klondike K { get { return Object.FindObjectOfType<Klondike>(); } }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The game's jobs G1..G16, played from the home screen as the example plays them.
+// The game, played from the home screen as the example plays it.
 public class GameTests
 {
 	static Klondike K { get { return Object.FindObjectOfType<Klondike>(); } }
@@ -14,7 +14,7 @@ public class GameTests
 	static Globals G { get { return Globals.Instance; } }
 
 	[Fact]
-	public void G1_NewGameByDifficulty()
+	public void NewGameByDifficulty()
 	{
 		foreach (string load in new[] { "LoadEasy", "LoadNormal", "LoadHard", "LoadExtrem" })
 		{
@@ -36,7 +36,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G2_TapFaceUpCard()
+	public void TapFaceUpCard()
 	{
 		Host.Start();
 		Play.Continue("6:-5C 3S", "7:-6C 4H", "8:-7C 9D");
@@ -49,7 +49,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G3_TapStock_OneAndThreeCards()
+	public void TapStock_OneAndThreeCards()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -76,7 +76,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G4_DragCardAndRun()
+	public void DragCardAndRun()
 	{
 		Host.Start();
 		// Foundation1 stands above Pile4, whose 3S would also take the 2H: the 2H goes to the foundation alone
@@ -92,7 +92,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G5_SafeCardsGoUpByThemselves()
+	public void SafeCardsGoUpByThemselves()
 	{
 		Host.Start();
 		Play.Continue("2:0H", "3:0D", "4:0C", "6:0S 3H", "7:4S");
@@ -102,7 +102,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G6_UndoRedo()
+	public void UndoRedo()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -117,7 +117,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G7_HintsAndIdleHighlight()
+	public void HintsAndIdleHighlight()
 	{
 		Host.Start();
 		Play.Continue("6:12S", "7:11H", "8:12D", "9:11C");
@@ -134,7 +134,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G8_ColourHint()
+	public void ColourHint()
 	{
 		Host.Start();
 		Play.Continue("6:3S", "7:5C");
@@ -151,7 +151,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G9_PauseResumeEscape()
+	public void PauseResumeEscape()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -172,7 +172,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G10_Replay()
+	public void Replay()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -189,7 +189,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G11_NewGameFromPauseAndWin()
+	public void NewGameFromPauseAndWin()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -208,7 +208,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G12_Win()
+	public void Win()
 	{
 		Host.Start();
 		int today = DateTime.Now.Year * 10000 + DateTime.Now.Month * 100 + DateTime.Now.Day;
@@ -229,7 +229,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G13_ContinueAfterRestartAndBackground()
+	public void ContinueAfterRestartAndBackground()
 	{
 		string folder = Host.Start();
 		Host.NewGame();
@@ -251,7 +251,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G14_SettingsAndStatisticsInTheGame()
+	public void SettingsAndStatisticsInTheGame()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -278,7 +278,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G15_BackHome()
+	public void BackHome()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -293,7 +293,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G16_TopBarAndCounters()
+	public void TopBarAndCounters()
 	{
 		Host.Start();
 		Host.NewGame();

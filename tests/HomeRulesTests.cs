@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The rules the home screen's jobs rest on: the calendar, the daily wins, the statistics.
+// The rules the home screen rests on: the calendar, the daily wins, the statistics.
 public class HomeRulesTests
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The home screen's jobs (H1..H10), played as the player does.
+// The home screen, played as the player does.
 public class HomeTests
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
@@ -37,7 +37,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H1_StartAppliesSettingsAndKeepsVisits()
+	public void StartAppliesSettingsAndKeepsVisits()
 	{
 		string folder = Host.Start();
 		Globals g = Globals.Instance;
@@ -66,7 +66,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H2_PlayPanelsBackAndQuit()
+	public void PlayPanelsBackAndQuit()
 	{
 		Host.Start();
 		MainHome mh = Find<MainHome>();
@@ -99,7 +99,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H3_DailyPanelDealsTheSameDayAlike()
+	public void DailyPanelDealsTheSameDayAlike()
 	{
 		string[] deals = new string[3];
 		for (int i = 0; i < 3; i++)
@@ -127,7 +127,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H4_CalendarMonthsDayAndNotification()
+	public void CalendarMonthsDayAndNotification()
 	{
 		StartInstalledEarlier();
 		OpenDaily();
@@ -157,7 +157,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H5_SettingsKeptAndAppliedInAGame()
+	public void SettingsKeptAndAppliedInAGame()
 	{
 		string folder = Host.Start();
 		Host.Do("click Settings", "wait 2", "click toggle_moves", "wait 1", "click toggle_time", "wait 1", "click toggle_sound", "wait 1",
@@ -188,7 +188,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H6_StatisticsAfterGamesAndReset()
+	public void StatisticsAfterGamesAndReset()
 	{
 		Host.Start();
 		Host.NewGame();
@@ -215,7 +215,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H7_AskForRateButtons()
+	public void AskForRateButtons()
 	{
 		Host.Start();
 		Ask4RateScript lower = Object.Instantiate(Globals.Instance.askPrefab).GetComponent<Ask4RateScript>();
@@ -245,7 +245,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H8_PlayServicesFollowTheSignIn()
+	public void PlayServicesFollowTheSignIn()
 	{
 		Host.Start();
 		MainHome mh = Find<MainHome>();
@@ -269,7 +269,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H9_Links()
+	public void Links()
 	{
 		Host.Start();
 		Host.Do("click MoreGames", "wait 1", "click HomeButton", "wait 1", "click OtherGames", "wait 1", "click Facebook", "wait 1",
@@ -290,7 +290,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void H10_AmazonHidesAndTouchModuleOff()
+	public void AmazonHidesAndTouchModuleOff()
 	{
 		Host.Start();
 		Assert.NotNull(GameObject.Find("PlayServices"));

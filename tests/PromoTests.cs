@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The promo client (M1..M6) against a promo server of the test's own on the loopback.
+// The promo client against a promo server of the test's own on the loopback.
 public class PromoTests
 {
 	// The promo server: answers the stand-in's JSON (gzip-compressed when gzip is set) or only a status, and records
@@ -100,7 +100,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M1_StartMMUSIA_LoadsTheAnswerKeepsItAndReadsItWhenTheServerIsGone()
+	public void StartMMUSIA_LoadsTheAnswerKeepsItAndReadsItWhenTheServerIsGone()
 	{
 		string folder = NewFolder();
 		using (Server s = new Server())
@@ -164,7 +164,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M2_PromoDialog_FromTheSecondLaunch_OncePerPromo()
+	public void PromoDialog_FromTheSecondLaunch_OncePerPromo()
 	{
 		string folder = NewFolder();
 		using (Server s = new Server())
@@ -203,7 +203,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M3_MoreGamesAndNews_OneItemPerEntry_ClicksReported()
+	public void MoreGamesAndNews_OneItemPerEntry_ClicksReported()
 	{
 		using (Server s = new Server())
 		{
@@ -231,7 +231,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M4_AppOfTheDay_IconShowsTheFrame_ClickReported()
+	public void AppOfTheDay_IconShowsTheFrame_ClickReported()
 	{
 		using (Server s = new Server())
 		{
@@ -249,7 +249,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M5_IntroScreenButton_SetCleanedClicked()
+	public void IntroScreenButton_SetCleanedClicked()
 	{
 		Host.Start();
 		IntroScreenButton b = new GameObject("IntroItem").AddComponent<IntroScreenButton>();
@@ -277,7 +277,7 @@ public class PromoTests
 	}
 
 	[Fact]
-	public void M6_UIRoot_FollowsTheOrientation()
+	public void UIRoot_FollowsTheOrientation()
 	{
 		Host.Start();
 		Host.Do("call mmusia.showMoreGames", "wait 0.1");

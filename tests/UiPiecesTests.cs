@@ -5,11 +5,11 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The UI pieces (U1): the tweens, the card flip, the win's fireworks and the idle highlight, as the screens and the game use them.
+// The UI pieces: the tweens, the card flip, the win's fireworks and the idle highlight, as the screens and the game use them.
 public class UiPiecesTests
 {
 	[Fact]
-	public void U1_TweensFlipsHighlightAndFireworks()
+	public void TweensFlipsHighlightAndFireworks()
 	{
 		Host.Start();
 		Host.Do("call MainHome.GoToModeUI", "wait 1", "call MainHome.OpenNormalPanel", "wait 1", "call MainHome.LoadEasy", "wait 0.5");
