@@ -159,7 +159,7 @@ public class CalendarScript : MonoBehaviour
             Globals.Instance.selectedDay = selectedDateTime.Day + (selectedDateTime.Month * 100) + (selectedDateTime.Year * 10000);
             int newDate = selectedTime.Day + (selectedTime.Month * 100) + (selectedTime.Year * 10000);
             calendarPanel.SetActive(false);
-            UnityEngine.Object.FindObjectOfType<MainHome>().LoadDailyChallenge(newDate);
+            FindObjectOfType<MainHome>().LoadDailyChallenge(newDate);
 
         }
         selectedDateTime = selectedTime;
