@@ -248,6 +248,20 @@ public class GameTests
 		Play.Continue();
 		Assert.Equal(board, Play.Board());
 		Assert.Equal("3", Ui.moveText.text);
+
+		// a deal that put a card up by itself (the Hard deal after the daily challenge of day 2): continued as saved, replayed as dealt
+		folder = Host.Start();
+		Host.Do("call MainHome.GoToModeUI", "wait 1", "call MainHome.LoadDailyChallenge 2", "wait 8", "click Pause", "wait 1", "click P_Home", "wait 3");
+		Host.NewGame("LoadHard");
+		string[] deal = Play.Board();
+		Assert.NotEmpty(K.asDecks.SelectMany(d => d.cards));
+		Host.Do("tap Stock", "quit");
+		board = Play.Board();
+		Host.Start(folder);
+		Play.Continue();
+		Assert.Equal(board, Play.Board());
+		Host.Do("click Pause", "wait 1", "click P_Replay", "wait 8");
+		Assert.Equal(deal, Play.Board());
 	}
 
 	[Fact]

@@ -927,6 +927,13 @@ public class Klondike : AbstractRule
                 cards.Add(card);
             }
         }
+        foreach (DeckAs deckAs in this.asDecks)
+        {
+            foreach (CardScript card in deckAs.cards)
+            {
+                cards.Add(card);
+            }
+        }
         foreach (DeckDraw deckDraw in this.drawDecks)
         {
             deckDraw.cards.Clear();
@@ -934,6 +941,10 @@ public class Klondike : AbstractRule
         foreach (DeckGame deckGame in this.gameDecks)
         {
             deckGame.cards.Clear();
+        }
+        foreach (DeckAs deckAs in this.asDecks)
+        {
+            deckAs.cards.Clear();
         }
         Dictionary<int, List<CardScript>> cardsByDeck = new Dictionary<int, List<CardScript>>();
         for (int i = 0; i < 52; i++)
